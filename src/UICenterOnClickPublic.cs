@@ -1,0 +1,42 @@
+using UnityEngine;
+
+/// <summary>
+/// Attaching this script to a clickable object and linking it to a Center On Child:
+/// whenever the object is clicked, Center On Child will recenter on it.
+/// </summary>
+
+[AddComponentMenu( "NGUI/Interaction/Center Scroll View on Click" )]
+public class UICenterOnClickPublic : MonoBehaviour
+{
+	/// <summary>
+	/// Recenter the draggable list on the center-most child.
+	/// </summary>
+
+	public void OnClick()
+	{
+		// A UICenterOnChild in the parents takes priority; the manual spring below only runs when
+		// none exists and the panel clips.
+		UICenterOnChild center = NGUITools.FindInParents<UICenterOnChild>( gameObject );
+		UIPanel sv = NGUITools.FindInParents<UIPanel>( gameObject );
+
+		if( center != null )
+		{
+			if( center.enabled ) center.CenterOn( transform );
+		}
+		else if( sv != null && sv.clipping != UIDrawCall.Clipping.None )
+		{
+			UIScrollView dv = sv.GetComponent<UIScrollView>();
+
+			// Negating the item's local position inside the panel moves the panel so the item sits
+			// at its centre. An item at (120, -40) gives an offset of (-120, 40).
+			Vector3 offset = -sv.cachedTransform.InverseTransformPoint( transform.position );
+			// On a locked axis the current panel position is kept, so the spring only moves along
+			// directions the scroll view permits.
+			if( !dv.canMoveHorizontally ) offset.x = sv.cachedTransform.localPosition.x;
+			if( !dv.canMoveVertically ) offset.y = sv.cachedTransform.localPosition.y;
+			// 6 is the spring strength used for SpringPanel.
+			SpringPanel.Begin( sv.cachedGameObject, offset, 6f );
+		}
+		sv.Refresh();
+	}
+}
