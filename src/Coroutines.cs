@@ -54,7 +54,7 @@ public class Coroutines : MonoBehaviour
     protected void Update()
     {
         // Take all coroutines in waiting queue, put them in running queue and remove them from waiting queue
-        for (int i = 0; i < ms_CoroutinesInQueue.Count; i++)
+        for (int i = 0; i < ms_CoroutinesInQueue.Count; )
         {
             IEnumerator l_CoroutineToStart = ms_CoroutinesInQueue[i];
             ms_CoroutinesRunning.Add(l_CoroutineToStart);
