@@ -6,7 +6,7 @@ using System.Collections.Generic;
 
 namespace UnityEngine
 {
-    public static class Host
+    public static partial class Host
     {
         public static readonly List<KeyValuePair<LogType, string>> Log = new List<KeyValuePair<LogType, string>>();
         public static readonly List<string> OpenedUrls = new List<string>();
