@@ -28,7 +28,16 @@ namespace UnityEngine
             Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
             PlayerPrefs.Reset();
             Time.time = 0f; Time.realtimeSinceStartup = 0f; Time.deltaTime = 0f; Time.frameCount = 0; s_fixedTime = 0f;
+            ResetInput(); ResetRendering(); ResetMedia();
         }
+
+        // Each part of the stand-in hooks into the frame here, in its own Host.<Area>.cs.
+        static partial void ResetInput();
+        static partial void ResetRendering();
+        static partial void ResetMedia();
+        static partial void InputFrame();
+        static partial void MediaFrame();
+        static partial void GuiFrame();
 
         public static void SetScreen(int width, int height) { Screen.width = width; Screen.height = height; }
         public static void SetPlatform(RuntimePlatform platform) { Application.platform = platform; }
@@ -47,6 +56,7 @@ namespace UnityEngine
             Time.time += deltaTime;
             Time.realtimeSinceStartup += deltaTime;
             Time.frameCount++;
+            InputFrame();
             Scene.StartPending();
             s_fixedTime += deltaTime;
             while (s_fixedTime >= Time.fixedDeltaTime)
@@ -60,7 +70,9 @@ namespace UnityEngine
             Scene.Broadcast("Update");
             Scene.ResumeCoroutines(Scene.Phase.Update);
             Scene.RunInvokes();
+            MediaFrame();
             Scene.Broadcast("LateUpdate");
+            GuiFrame();
             Scene.ResumeCoroutines(Scene.Phase.EndOfFrame);
             Scene.ProcessDestroys();
         }
