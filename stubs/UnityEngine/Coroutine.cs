@@ -58,7 +58,7 @@ namespace UnityEngine
                 catch (System.Exception e) { Debug.LogException(e, m_owner); m_done = true; return; }
                 if (!more) { m_stack.Pop(); continue; }
                 object y = top.Current;
-                if (y is IEnumerator nested) { m_stack.Push(nested); continue; }
+                if (y is IEnumerator nested && nested != top) { m_stack.Push(nested); continue; }
                 m_wait = y;
                 m_frame = Time.frameCount;
                 if (y is WaitForSeconds w) m_resumeAt = Time.time + w.m_seconds;

@@ -43,6 +43,7 @@ namespace UnityEngine
             foreach (RequireComponent r in type.GetCustomAttributes(typeof(RequireComponent), true))
                 foreach (Type t in r.m_types) if (GetComponent(t) == null && !t.IsAbstract) AddComponent(t);
             var c = (Component)Activator.CreateInstance(type, true);
+            if (c is MonoBehaviour) Populate(c, 0);
             c.Attach(this);
             Scene.Added(c);
             return c;
