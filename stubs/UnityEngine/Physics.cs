@@ -15,6 +15,17 @@ namespace UnityEngine
         // The world axis-aligned box of the shape under the transform.
         public Bounds bounds { get { return Renderer.ToWorld(transform.localToWorldMatrix, LocalBounds); } }
 
+        // A hit of this collider's box alone, within maxDistance.
+        public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
+        {
+            hitInfo = new RaycastHit();
+            Bounds b = bounds;
+            if (!b.IntersectRay(ray, out float d) || d < 0f || d > maxDistance) return false;
+            Vector3 p = ray.GetPoint(d);
+            hitInfo = new RaycastHit { m_collider = this, point = p, distance = d, normal = Physics.FaceNormal(b, p) };
+            return true;
+        }
+
         // The enabled colliders of active objects.
         internal static IEnumerable<Collider> Live()
         {
@@ -71,18 +82,15 @@ namespace UnityEngine
             foreach (Collider c in Collider.Live())
             {
                 if ((layerMask & (1 << c.gameObject.layer)) == 0) continue;
-                Bounds b = c.bounds;
-                if (!b.IntersectRay(ray, out float d) || d < 0f || d > maxDistance) continue;
-                if (found && d >= hitInfo.distance) continue;
-                Vector3 p = ray.GetPoint(d);
-                hitInfo = new RaycastHit { m_collider = c, point = p, distance = d, normal = FaceNormal(b, p) };
+                if (!c.Raycast(ray, out RaycastHit hit, maxDistance) || (found && hit.distance >= hitInfo.distance)) continue;
+                hitInfo = hit;
                 found = true;
             }
             return found;
         }
 
         // The outward normal of the box face nearest to a point on its surface.
-        static Vector3 FaceNormal(Bounds b, Vector3 p)
+        internal static Vector3 FaceNormal(Bounds b, Vector3 p)
         {
             Vector3 mn = b.min, mx = b.max, n = Vector3.zero;
             float best = float.PositiveInfinity;
