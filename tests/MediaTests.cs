@@ -142,16 +142,17 @@ public class MediaTests : SceneTest
         a.clip = fly; b.clip = fly;
         var delay = Make<DelayAnimation>("delay");
         delay.m_parent = parent; delay.m_autoStart = true; delay.m_min = 0.5f; delay.m_max = 0.5f;
-        var check = new AnimMessageSenderMultiItem { animationTarget = a, animationName = "fly", minimumTime = 0.2f, maximumTime = 0.6f, target = rec.transform, inMsg = "Pong", outMsg = "Ping" };
+        var sender = Make<AnimMessageSender>("sender");
+        sender.items = new[] { new AnimMessageSenderMultiItem { animationTarget = a, animationName = "fly", minimumTime = 0.2f, maximumTime = 0.6f, target = rec.transform, inMsg = "Pong", outMsg = "Ping" } };
         Host.Step(2, 0.25f);
         Assert.False(a.isPlaying || b.isPlaying);
         foreach (float t in new[] { 0.25f, 0.5f, 0.75f, 0f, 0.25f })
         {
             Host.Step(0.25f);
-            check.Check();
             Assert.True(a.isPlaying && b.isPlaying);
             Assert.Equal(t, a["fly"].time % 1f);
         }
+        Host.Step(0.25f);
         Assert.Equal(new[] { "Pong", "Ping:", "Pong" }, rec.Got);
     }
 
