@@ -1,6 +1,5 @@
 using UnityEngine;
 using Android.Views;
-using Android.OS;
 
 /// <summary> Permet à un utilisateur de calibrer la pose relative entre la caméra de vue spectatrice et la caméra VST. </summary>
 public class RectifCalibGesture : MonoBehaviour, GestureDetector.OnGestureListener, MultitouchGestureDetector.OnMultitouchGestureListener
