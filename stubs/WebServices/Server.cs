@@ -89,7 +89,7 @@ namespace WebServices
                 string path = Uri.UnescapeDataString(request.Url.AbsolutePath);
                 bool get = request.HttpMethod == "GET" || request.HttpMethod == "HEAD";
                 string file;
-                if (get && path.EndsWith("/info.php") && request.QueryString["file"] != null)
+                if (get && path.EndsWith("/info.php", StringComparison.Ordinal) && request.QueryString["file"] != null)
                 {
                     // The cache time script: file= is relative to the script's folder.
                     file = Resolve(server.Folder, path.Substring(0, path.Length - "info.php".Length) + request.QueryString["file"]);
@@ -131,20 +131,11 @@ namespace WebServices
             return full.StartsWith(folder.TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar, StringComparison.Ordinal) ? full : null;
         }
 
-        static string ContentType(string file)
-        {
-            switch (Path.GetExtension(file).ToLowerInvariant())
-            {
-                case ".txt": case ".php": return "text/plain; charset=utf-8";
-                case ".html": case ".htm": return "text/html; charset=utf-8";
-                case ".xml": return "text/xml; charset=utf-8";
-                case ".json": return "application/json";
-                case ".zip": return "application/zip";
-                case ".jpg": case ".jpeg": return "image/jpeg";
-                case ".png": return "image/png";
-                default: return "application/octet-stream";
-            }
-        }
+        static readonly Dictionary<string, string> s_types = new Dictionary<string, string> {
+            { ".txt", "text/plain; charset=utf-8" }, { ".php", "text/plain; charset=utf-8" }, { ".html", "text/html; charset=utf-8" },
+            { ".xml", "text/xml; charset=utf-8" }, { ".json", "application/json" }, { ".zip", "application/zip" },
+            { ".jpg", "image/jpeg" }, { ".jpeg", "image/jpeg" }, { ".png", "image/png" } };
+        static string ContentType(string file) { return s_types.TryGetValue(Path.GetExtension(file).ToLowerInvariant(), out string t) ? t : "application/octet-stream"; }
 
         static byte[] Text(string s) { return Encoding.UTF8.GetBytes(s); }
         static string Unique() { return DateTime.UtcNow.ToString("yyyyMMdd-HHmmss-fff") + "-" + Guid.NewGuid().ToString("N").Substring(0, 8); }
@@ -162,28 +153,25 @@ namespace WebServices
         // The mail service: keeps each mail in outbox/<unique>/ (mail.txt and the attachment), answers "ok".
         static string Mail(Dictionary<string, Part> form, RunningServer server)
         {
-            string recipient = form.TryGetValue("recipientAddress", out Part r) ? r.Text.Trim() : "";
+            string recipient = Field(form, "recipientAddress").Trim();
             if (!IsAddress(recipient)) return "error: invalid recipient " + recipient;
             string dir = Path.Combine(server.Folder, "outbox", Unique());
             Directory.CreateDirectory(dir);
             form.TryGetValue("attachment", out Part attachment);
             string fileName = attachment == null ? null : Path.GetFileName((attachment.FileName ?? "attachment.dat").Replace('\\', '/'));
             if (fileName == "" || fileName == "mail.txt") fileName = "attachment-" + fileName;
-            var mail = new StringBuilder();
-            mail.Append("recipient: ").Append(recipient).Append('\n');
-            mail.Append("language: ").Append(form.TryGetValue("language", out Part l) ? l.Text : "").Append('\n');
-            mail.Append("key: ").Append(form.TryGetValue("key", out Part k) ? k.Text : "").Append('\n');
-            mail.Append("attachment: ").Append(attachment == null ? "" : fileName + " (" + attachment.Data.Length + " bytes)").Append('\n');
-            File.WriteAllText(Path.Combine(dir, "mail.txt"), mail.ToString());
+            string mail = "recipient: " + recipient + "\nlanguage: " + Field(form, "language") + "\nkey: " + Field(form, "key")
+                + "\nattachment: " + (attachment == null ? "" : fileName + " (" + attachment.Data.Length + " bytes)") + "\n";
+            File.WriteAllText(Path.Combine(dir, "mail.txt"), mail);
             if (attachment != null) File.WriteAllBytes(Path.Combine(dir, fileName), attachment.Data);
             return "ok";
         }
 
+        static string Field(Dictionary<string, Part> form, string name) { return form.TryGetValue(name, out Part p) ? p.Text : ""; }
+
         static bool IsAddress(string s)
         {
-            if (!MailAddress.TryCreate(s, out MailAddress a) || a.Address != s) return false;
-            int dot = a.Host.IndexOf('.');
-            return dot > 0 && !a.Host.EndsWith(".");
+            return MailAddress.TryCreate(s, out MailAddress a) && a.Address == s && a.Host.IndexOf('.') > 0 && !a.Host.EndsWith('.');
         }
 
         sealed class Part
@@ -216,8 +204,8 @@ namespace WebServices
                     int next = lineEnd < 0 ? -1 : IndexOf(data, delimiter, lineEnd);
                     if (next < 0) break;
                     int headersEnd = IndexOf(data, new byte[] { 13, 10, 13, 10 }, lineEnd);
-                    if (headersEnd < 0 || headersEnd > next) headersEnd = lineEnd;
-                    string headers = Encoding.UTF8.GetString(data, lineEnd + 2, Math.Max(0, headersEnd - lineEnd - 2));
+                    if (headersEnd < 0 || headersEnd > next) { at = next; continue; }
+                    string headers = Encoding.UTF8.GetString(data, lineEnd, headersEnd - lineEnd);
                     Match name = Regex.Match(headers, "\\bname=\"([^\"]*)\"", RegexOptions.IgnoreCase);
                     Match fileName = Regex.Match(headers, "\\bfilename=\"([^\"]*)\"", RegexOptions.IgnoreCase);
                     int start = headersEnd + 4;
@@ -236,6 +224,10 @@ namespace WebServices
         }
 
         static string Decode(string s) { return Uri.UnescapeDataString(s.Replace('+', ' ')); }
-        static int IndexOf(byte[] data, byte[] what, int from) { return from < 0 || from > data.Length ? -1 : data.AsSpan(from).IndexOf(what) is int i && i >= 0 ? i + from : -1; }
+        static int IndexOf(byte[] data, byte[] what, int from)
+        {
+            int i = from < 0 || from > data.Length ? -1 : data.AsSpan(from).IndexOf(what);
+            return i < 0 ? -1 : i + from;
+        }
     }
 }
