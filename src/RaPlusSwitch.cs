@@ -28,7 +28,7 @@ public class RaPlusSwitch : MonoBehaviour, ITrackableEventHandler {
     public void Update() {
         // The menu takes input only once the manager reports READY; until then the label is hidden
         // as well.
-        if (manager.State == NavManager.LoadingState.READY) {
+        if (manager.Loading == NavManager.LoadingState.READY) {
             menu.enabled = true;
         }
         else {

@@ -250,7 +250,11 @@ namespace UnityEngine
 
         public static void SetNextControlName(string name) { s_nextControlName = name; }
 
+        public static void Label(Rect position, string text) { Label(position, text, skin.label); }
         public static void Label(Rect position, string text, GUIStyle style) { Record("Label", position, text, null, style); }
+        public static void Box(Rect position, string text) { Record("Box", position, text, null, skin.box); }
+
+        public static bool Button(Rect position, string text) { return Button(position, text, skin.button); }
 
         public static bool Button(Rect position, string text, GUIStyle style) { return DoButton(position, text, null, style); }
         public static bool Button(Rect position, GUIContent content, GUIStyle style)

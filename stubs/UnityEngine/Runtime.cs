@@ -164,6 +164,7 @@ namespace UnityEngine
         public bool isDone { get { return true; } }
         public float progress { get { return 1f; } }
         public bool allowSceneActivation { get; set; } = true;
+        public int priority { get; set; }
         bool IAwaitable.IsDone { get { return isDone; } }
     }
 

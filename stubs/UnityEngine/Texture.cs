@@ -70,6 +70,7 @@ namespace UnityEngine
         }
 
         public void Apply() { }
+        public void Apply(bool updateMipmaps) { }
 
         // Copies the source rect of the active render texture to (destX, destY); y runs up from the bottom.
         public void ReadPixels(Rect source, int destX, int destY)
