@@ -103,8 +103,6 @@ namespace UnityEngine
             }
         }
 
-        public bool isIdentity { get { return this == identity; } }
-
         public Vector4 GetColumn(int index)
         {
             switch (index)
@@ -115,34 +113,6 @@ namespace UnityEngine
                 case 3: return new Vector4(m03, m13, m23, m33);
                 default: throw new IndexOutOfRangeException("Invalid column index!");
             }
-        }
-
-        public Vector4 GetRow(int index)
-        {
-            switch (index)
-            {
-                case 0: return new Vector4(m00, m01, m02, m03);
-                case 1: return new Vector4(m10, m11, m12, m13);
-                case 2: return new Vector4(m20, m21, m22, m23);
-                case 3: return new Vector4(m30, m31, m32, m33);
-                default: throw new IndexOutOfRangeException("Invalid row index!");
-            }
-        }
-
-        public void SetColumn(int index, Vector4 column)
-        {
-            this[0, index] = column.x;
-            this[1, index] = column.y;
-            this[2, index] = column.z;
-            this[3, index] = column.w;
-        }
-
-        public void SetRow(int index, Vector4 row)
-        {
-            this[index, 0] = row.x;
-            this[index, 1] = row.y;
-            this[index, 2] = row.z;
-            this[index, 3] = row.w;
         }
 
         public static Matrix4x4 operator *(Matrix4x4 lhs, Matrix4x4 rhs)
@@ -199,15 +169,6 @@ namespace UnityEngine
             return res;
         }
 
-        public Vector3 MultiplyVector(Vector3 vector)
-        {
-            Vector3 res;
-            res.x = m00 * vector.x + m01 * vector.y + m02 * vector.z;
-            res.y = m10 * vector.x + m11 * vector.y + m12 * vector.z;
-            res.z = m20 * vector.x + m21 * vector.y + m22 * vector.z;
-            return res;
-        }
-
         public static Matrix4x4 Scale(Vector3 vector)
         {
             Matrix4x4 m = new Matrix4x4();
@@ -258,8 +219,6 @@ namespace UnityEngine
             return m;
         }
 
-        public void SetTRS(Vector3 pos, Quaternion q, Vector3 s) { this = TRS(pos, q, s); }
-
         public static Matrix4x4 Perspective(float fov, float aspect, float zNear, float zFar)
         {
             float cotangent = 1f / (float)Math.Tan(fov * Mathf.Deg2Rad * 0.5f);
@@ -286,28 +245,6 @@ namespace UnityEngine
             m.m22 = -2f / deltaZ;
             m.m23 = -(zFar + zNear) / deltaZ;
             return m;
-        }
-
-        public Matrix4x4 transpose { get { return Transpose(this); } }
-
-        public static Matrix4x4 Transpose(Matrix4x4 m)
-        {
-            Matrix4x4 res = new Matrix4x4();
-            for (int r = 0; r < 4; r++)
-                for (int c = 0; c < 4; c++)
-                    res[r, c] = m[c, r];
-            return res;
-        }
-
-        public float determinant { get { return Determinant(this); } }
-
-        public static float Determinant(Matrix4x4 m)
-        {
-            double[] a = new double[16];
-            for (int i = 0; i < 16; i++) a[i] = m[i];
-            double det;
-            Cofactors(a, out det);
-            return (float)det;
         }
 
         public Matrix4x4 inverse { get { return Inverse(this); } }

@@ -111,23 +111,6 @@ namespace UnityEngine
             return new Quaternion(axis.x * s, axis.y * s, axis.z * s, (float)Math.Cos(half));
         }
 
-        public void ToAngleAxis(out float angle, out Vector3 axis)
-        {
-            Quaternion q = Normalize(this);
-            float sqrLength = q.x * q.x + q.y * q.y + q.z * q.z;
-            if (sqrLength > 0.00001f)
-            {
-                angle = 2f * (float)Math.Acos(Mathf.Clamp(q.w, -1f, 1f)) * Mathf.Rad2Deg;
-                float invLength = 1f / (float)Math.Sqrt(sqrLength);
-                axis = new Vector3(q.x * invLength, q.y * invLength, q.z * invLength);
-            }
-            else
-            {
-                angle = 0f;
-                axis = new Vector3(1f, 0f, 0f);
-            }
-        }
-
         public static Quaternion Euler(float x, float y, float z)
         {
             double hx = x * Mathf.Deg2Rad * 0.5;
@@ -262,9 +245,6 @@ namespace UnityEngine
             return FromBasis(xAxis.x, yAxis.x, zAxis.x, xAxis.y, yAxis.y, zAxis.y, xAxis.z, yAxis.z, zAxis.z);
         }
 
-        public void SetLookRotation(Vector3 view) { this = LookRotation(view, Vector3.up); }
-        public void SetLookRotation(Vector3 view, Vector3 up) { this = LookRotation(view, up); }
-
         public static Quaternion FromToRotation(Vector3 fromDirection, Vector3 toDirection)
         {
             Vector3 from = fromDirection.normalized;
@@ -289,8 +269,6 @@ namespace UnityEngine
                 hvxy + v.z, e + h * v.y * v.y, hvyz - v.x,
                 hvxz - v.y, hvyz + v.x, e + hvz * v.z);
         }
-
-        public void SetFromToRotation(Vector3 fromDirection, Vector3 toDirection) { this = FromToRotation(fromDirection, toDirection); }
 
         // Rotation matrix (row, column) to quaternion, as Unity's MatrixToQuaternion.
         private static Quaternion FromBasis(float m00, float m01, float m02, float m10, float m11, float m12, float m20, float m21, float m22)
