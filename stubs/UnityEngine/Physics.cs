@@ -13,7 +13,8 @@ namespace UnityEngine
 
         internal virtual Bounds LocalBounds { get { return new Bounds(Vector3.zero, Vector3.one); } }
         // The world axis-aligned box of the shape under the transform.
-        public Bounds bounds { get { return Renderer.ToWorld(transform.localToWorldMatrix, LocalBounds); } }
+        public Bounds bounds { get { return Renderer.ToWorld(BoundsMatrix, LocalBounds); } }
+        internal virtual Matrix4x4 BoundsMatrix { get { return transform.localToWorldMatrix; } }
 
         // A hit of this collider's box alone, within maxDistance.
         public bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance)
@@ -121,6 +122,8 @@ namespace UnityEngine
         public CollisionFlags collisionFlags { get; private set; }
 
         internal override Bounds LocalBounds { get { return new Bounds(m_center, new Vector3(m_radius * 2f, Mathf.Max(m_height, m_radius * 2f), m_radius * 2f)); } }
+        // The capsule stays upright whatever the transform's rotation, as Unity's does.
+        internal override Matrix4x4 BoundsMatrix { get { return Matrix4x4.TRS(transform.position, Quaternion.identity, transform.lossyScale); } }
 
         public CollisionFlags Move(Vector3 motion)
         {
