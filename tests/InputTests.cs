@@ -4,22 +4,8 @@ using System.Reflection;
 using UnityEngine;
 using Xunit;
 
-public class InputTests : SceneTest, IDisposable
+public class InputTests : SceneTest
 {
-    // The sensor wrappers and the coroutine queue keep static state, as in the app: each test
-    // starts and ends with them as at the app's start (nothing queued, the status re-read from the
-    // reset device, the gyroscope's filter and drift at rest).
-    public InputTests() { Fresh(); }
-    void IDisposable.Dispose() { Dispose(); Fresh(); }
-    static void Fresh()
-    {
-        foreach (string name in new[] { "ms_CoroutinesInQueue", "ms_CoroutinesRunning" }) ((IList)Static(typeof(Coroutines), name).GetValue(null)).Clear();
-        ArtLocation.GetStatus(); ArtCompass.GetStatus(); ArtGyroscope.GetStatus();
-        foreach (string name in new[] { "ms_GyroDrift", "m_OldGyroRot", "ms_GyroCorrected", "old_Output" }) Static(typeof(ArtGyroscope), name).SetValue(null, Quaternion.identity);
-        Static(typeof(ArtGyroscope), "filteredAngleError").SetValue(null, 0f);
-    }
-    static FieldInfo Static(Type type, string name) { return type.GetField(name, BindingFlags.Static | BindingFlags.NonPublic); }
-
     static void Near(Vector3 expected, Vector3 actual) { Assert.True(Vector3.Distance(expected, actual) < 1e-3f, "expected " + expected + " got " + actual); }
     static void Near(Quaternion expected, Quaternion actual) { Assert.True(Quaternion.Angle(expected, actual) < 0.01f, "expected " + expected.eulerAngles + " got " + actual.eulerAngles); }
 

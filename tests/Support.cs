@@ -1,6 +1,8 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -16,13 +18,27 @@ public abstract class SceneTest : IDisposable
     {
         Host.EchoLog = false;
         Host.Reset(Root);
+        Fresh();
     }
 
     public void Dispose()
     {
         Host.Reset(Root);
+        Fresh();
         try { Directory.Delete(Root, true); } catch (IOException) { }
     }
+
+    // The coroutine queue and the sensor wrappers keep static state, as in the app, with no call to
+    // clear it: each test starts as the app does (nothing queued, the status re-read from the reset
+    // device, the gyroscope's filter and drift at rest).
+    static void Fresh()
+    {
+        foreach (string name in new[] { "ms_CoroutinesInQueue", "ms_CoroutinesRunning" }) ((IList)Static(typeof(Coroutines), name).GetValue(null)).Clear();
+        ArtLocation.GetStatus(); ArtCompass.GetStatus(); ArtGyroscope.GetStatus();
+        foreach (string name in new[] { "ms_GyroDrift", "m_OldGyroRot", "ms_GyroCorrected", "old_Output" }) Static(typeof(ArtGyroscope), name).SetValue(null, Quaternion.identity);
+        Static(typeof(ArtGyroscope), "filteredAngleError").SetValue(null, 0f);
+    }
+    static FieldInfo Static(Type type, string name) { return type.GetField(name, BindingFlags.Static | BindingFlags.NonPublic); }
 
     protected static T Make<T>(string name, Transform parent = null) where T : Component
     {

@@ -26,6 +26,9 @@ namespace UnityEngine
             Application.s_root = root;
             Application.platform = RuntimePlatform.LinuxPlayer;
             Application.internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
+            SetScreen(1024, 768);
+            Screen.orientation = ScreenOrientation.LandscapeLeft;
+            SetSensors(true, true, true);
             PlayerPrefs.Reset();
             Time.time = 0f; Time.realtimeSinceStartup = 0f; Time.deltaTime = 0f; Time.frameCount = 0; s_fixedTime = 0f;
             ResetInput(); ResetRendering(); ResetMedia();
