@@ -246,7 +246,7 @@ public class TelletiaZipBehaviour : MonoBehaviour {
 		
 		yield return new WaitForEndOfFrame();
 		
-		bool dlFailed=false;
+		bool dlFailed=false, dlDone=false;
 		FileInfo fi = new FileInfo(Application.persistentDataPath+"/data.zip");
 		fi.Directory.Create();
 		WebClient wClient = new WebClient();
@@ -257,12 +257,13 @@ public class TelletiaZipBehaviour : MonoBehaviour {
     			MyGuiWindowManager.instance.removeWindow(123);
     			MyGuiWindowManager.instance.createMessageWindow(123, windowSize, windowTilte.text, windowErrorMsg.text+"\n\n"+e.Error.ToString(), MyGuiWindowManager.WindowType.okBtn);
     		}
+    		dlDone = true;
         });
         wClient.DownloadProgressChanged+= new DownloadProgressChangedEventHandler(delegate(object sender, DownloadProgressChangedEventArgs e) {
         	loadingUi.LoadingPercent = ((float)e.ProgressPercentage/100f);
         });
 		wClient.DownloadFileAsync(url, fi.FullName);
-		while(wClient.IsBusy){
+		while(!dlDone){
 			yield return new WaitForEndOfFrame();
 		}
 		loadingUi.enabled=false;

@@ -59,7 +59,8 @@ namespace UnityEngine
         public static string persistentDataPath { get { return Folder("persistent"); } }
         public static string temporaryCachePath { get { return Folder("cache"); } }
         public static string streamingAssetsPath { get { return Folder("StreamingAssets"); } }
-        public static string dataPath { get { return Folder("Data"); } }
+        // On Android the application's package file (a zip that the host writes there), else the data folder.
+        public static string dataPath { get { return platform == RuntimePlatform.Android ? Path.Combine(Folder("Data"), "base.apk") : Folder("Data"); } }
         public static RuntimePlatform platform { get; internal set; } = RuntimePlatform.LinuxPlayer;
         public static bool isEditor { get { return false; } }
         public static bool isPlaying { get { return true; } }
