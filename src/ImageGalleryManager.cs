@@ -139,6 +139,7 @@ public class ImageGalleryManager : MonoBehaviour {
             // Needs at least one .jpg in the folder; with an empty folder GetChild(0) has no child
             // to return.
             loadCurrentImage(imageGallery.GetChild(0).GetComponent<ImageGalleryItem>());
+            scrollingByCode = true;
             imageGallery.GetComponent<UICenterOnChild>().CenterOn(imageGallery.GetChild(0));
             if (scrollbar != null)
             {
@@ -190,8 +191,8 @@ public class ImageGalleryManager : MonoBehaviour {
 
     public void loadAfterScroll()
     {
-        // A centring started by ScrollOn has already loaded its image, so that one callback only
-        // clears the flag.
+        // A centring started by ScrollOn or Load has already loaded its image, so that one callback
+        // only clears the flag.
         if (!scrollingByCode)
         {
             Debug.Log("Call Load after scroll");

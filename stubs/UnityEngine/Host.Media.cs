@@ -26,10 +26,12 @@ namespace UnityEngine
         public static readonly List<Movie> Movies = new List<Movie>();
         public static readonly List<JavaCall> JavaCalls = new List<JavaCall>();
         static readonly Dictionary<string, object> s_javaAnswers = new Dictionary<string, object>();
+        // The frames a level started with Application.LoadLevelAsync takes to load (0: done at once).
+        public static int LevelLoadFrames;
 
         static partial void ResetMedia()
         {
-            Movies.Clear(); JavaCalls.Clear(); s_javaAnswers.Clear();
+            Movies.Clear(); JavaCalls.Clear(); s_javaAnswers.Clear(); LevelLoadFrames = 0;
         }
 
         // Animations, audio and particles advance by the frame's delta, after the scripts' Update.

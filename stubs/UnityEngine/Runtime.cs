@@ -59,7 +59,8 @@ namespace UnityEngine
         public static string persistentDataPath { get { return Folder("persistent"); } }
         public static string temporaryCachePath { get { return Folder("cache"); } }
         public static string streamingAssetsPath { get { return Folder("StreamingAssets"); } }
-        public static string dataPath { get { return Folder("Data"); } }
+        // On Android the application's package file (a zip that the host writes there), else the data folder.
+        public static string dataPath { get { return platform == RuntimePlatform.Android ? Path.Combine(Folder("Data"), "base.apk") : Folder("Data"); } }
         public static RuntimePlatform platform { get; internal set; } = RuntimePlatform.LinuxPlayer;
         public static bool isEditor { get { return false; } }
         public static bool isPlaying { get { return true; } }
@@ -72,8 +73,9 @@ namespace UnityEngine
         public static void Quit() { Host.QuitRequested = true; }
         public static void LoadLevel(int index) { loadedLevel = index; Host.LoadedLevels.Add(index.ToString(CultureInfo.InvariantCulture)); }
         public static void LoadLevel(string name) { loadedLevelName = name; Host.LoadedLevels.Add(name); }
-        public static AsyncOperation LoadLevelAsync(int index) { LoadLevel(index); return new AsyncOperation(); }
-        public static AsyncOperation LoadLevelAsync(string name) { LoadLevel(name); return new AsyncOperation(); }
+        // The level loads in the background for the frames the host sets (Host.LevelLoadFrames).
+        public static AsyncOperation LoadLevelAsync(int index) { LoadLevel(index); return new AsyncOperation { m_doneFrame = Time.frameCount + Host.LevelLoadFrames }; }
+        public static AsyncOperation LoadLevelAsync(string name) { LoadLevel(name); return new AsyncOperation { m_doneFrame = Time.frameCount + Host.LevelLoadFrames }; }
     }
 
     public enum ScreenOrientation { Unknown = 0, Portrait = 1, PortraitUpsideDown = 2, LandscapeLeft = 3, LandscapeRight = 4, AutoRotation = 5, Landscape = 3 }
@@ -161,8 +163,9 @@ namespace UnityEngine
 
     public class AsyncOperation : YieldInstruction, IAwaitable
     {
-        public bool isDone { get { return true; } }
-        public float progress { get { return 1f; } }
+        internal int m_doneFrame;
+        public bool isDone { get { return Time.frameCount >= m_doneFrame; } }
+        public float progress { get { return isDone ? 1f : 0f; } }
         public bool allowSceneActivation { get; set; } = true;
         public int priority { get; set; }
         bool IAwaitable.IsDone { get { return isDone; } }
