@@ -46,8 +46,6 @@ public abstract class UITweener : MonoBehaviour
 
     internal void Sample(float factor, bool isFinished) { OnUpdate(Mathf.Clamp01(factor), isFinished); }
 
-    public void PlayForward() { Play(true); }
-    public void PlayReverse() { Play(false); }
     public void Play(bool forward)
     {
         m_sign = forward ? 1f : -1f;

@@ -15,7 +15,6 @@ namespace UnityEngine
         [SerializeField] bool m_customProjection;
         [SerializeField] Matrix4x4 m_projection;
         [SerializeField] float m_depth;
-        [SerializeField] int m_cullingMask = -1;
         [SerializeField] CameraClearFlags m_clearFlags = CameraClearFlags.Skybox;
         [SerializeField] Color m_backgroundColor = new Color(0.19215687f, 0.3019608f, 0.4745098f, 0.019607844f);
         [SerializeField] RenderTexture m_targetTexture;
@@ -41,7 +40,6 @@ namespace UnityEngine
         public float nearClipPlane { get { return m_near; } set { m_near = value; } }
         public float farClipPlane { get { return m_far; } set { m_far = value; } }
         public float depth { get { return m_depth; } set { m_depth = value; } }
-        public int cullingMask { get { return m_cullingMask; } set { m_cullingMask = value; } }
         public CameraClearFlags clearFlags { get { return m_clearFlags; } set { m_clearFlags = value; } }
         public Color backgroundColor { get { return m_backgroundColor; } set { m_backgroundColor = value; } }
         public RenderTexture targetTexture { get { return m_targetTexture; } set { m_targetTexture = value; } }
@@ -92,7 +90,6 @@ namespace UnityEngine
             }
             set { m_projection = value; m_customProjection = true; }
         }
-        public void ResetProjectionMatrix() { m_customProjection = false; }
 
         // The camera looks down its +Z; view space is right-handed with -Z forward.
         public Matrix4x4 worldToCameraMatrix { get { return Matrix4x4.Scale(new Vector3(1f, 1f, -1f)) * transform.worldToLocalMatrix; } }

@@ -75,12 +75,10 @@ namespace UnityEngine
 
     public class MonoBehaviour : Behaviour
     {
-        public bool useGUILayout { get; set; } = true;
 
         public static void print(object message) { Debug.Log(message); }
 
         public void Invoke(string methodName, float time) { Scene.AddInvoke(this, methodName, time, -1f); }
-        public void InvokeRepeating(string methodName, float time, float repeatRate) { Scene.AddInvoke(this, methodName, time, repeatRate); }
         public void CancelInvoke() { Scene.CancelInvoke(this, null); }
         public void CancelInvoke(string methodName) { Scene.CancelInvoke(this, methodName); }
         public bool IsInvoking() { return Scene.IsInvoking(this, null); }
@@ -92,9 +90,5 @@ namespace UnityEngine
         {
             return Messages.Call(this, methodName, value) as Coroutine;
         }
-        public void StopCoroutine(string methodName) { Scene.StopCoroutines(this, c => c.m_methodName == methodName); }
-        public void StopCoroutine(IEnumerator routine) { Scene.StopCoroutines(this, c => c.m_root == routine); }
-        public void StopCoroutine(Coroutine routine) { Scene.StopCoroutines(this, c => c == routine); }
-        public void StopAllCoroutines() { Scene.StopCoroutines(this, c => true); }
     }
 }

@@ -15,9 +15,7 @@ namespace UnityEngine
         string m_name = "";
 
         public virtual string name { get { return m_name; } set { m_name = value ?? ""; } }
-        public HideFlags hideFlags { get; set; }
 
-        public int GetInstanceID() { return m_id; }
         public override int GetHashCode() { return m_id; }
         public override bool Equals(object other) { return other is Object o ? this == o : other == null && !Alive(this); }
         public override string ToString() { return name + " (" + GetType().FullName + ")"; }
@@ -38,12 +36,8 @@ namespace UnityEngine
             if (!Alive(obj)) return;
             Scene.ScheduleDestroy(obj, Time.time + t);
         }
-        public static void DestroyImmediate(Object obj) { if (Alive(obj)) obj.DestroyNow(); }
-        public static void DestroyImmediate(Object obj, bool allowDestroyingAssets) { DestroyImmediate(obj); }
 
         internal virtual void DestroyNow() { m_destroyed = true; }
-
-        public static void DontDestroyOnLoad(Object target) { }
 
         public static Object Instantiate(Object original)
         {
@@ -152,7 +146,4 @@ namespace UnityEngine
             return value;
         }
     }
-
-    [Flags]
-    public enum HideFlags { None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSave = 4, NotEditable = 8, HideAndDontSave = 13 }
 }
