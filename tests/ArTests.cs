@@ -6,11 +6,6 @@ public class ArTests : SceneTest
 {
     public ArTests() { VuforiaHost.Reset(); }
 
-    static SendMessageObject Msg(Component target, string message, string param)
-    {
-        return new SendMessageObject { target = target.transform, message = message, param = param };
-    }
-
     [Fact] // J27
     public void TargetFoundAndLostSendTheMessagesAndMoveTheContent()
     {

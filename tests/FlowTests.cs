@@ -6,11 +6,6 @@ using Xunit;
 // The main scene's flow: info sheet, window queue, message windows, language, taps on objects, OnGUI menus.
 public class FlowTests : SceneTest
 {
-    static SendMessageObject Msg(Component target, string message, string param = "")
-    {
-        return new SendMessageObject { target = target.transform, message = message, param = param };
-    }
-
     static SendMessageBehaviour Sender(Component target, string param)
     {
         var s = Make<SendMessageBehaviour>("send " + param);

@@ -10,11 +10,6 @@ public class GpsTests : SceneTest
         return new SendMessageObject { target = target.transform, message = "Ping", param = param };
     }
 
-    static void Near(Vector3 expected, Vector3 actual, float tolerance = 1e-3f)
-    {
-        Assert.True(Vector3.Distance(expected, actual) < tolerance, "expected " + expected + " got " + actual);
-    }
-
     // A window of the queue: showing it records its name.
     static GotoNextBehaviour Window(Recorder rec, string name)
     {

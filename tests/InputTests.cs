@@ -6,8 +6,6 @@ using Xunit;
 
 public class InputTests : SceneTest
 {
-    static void Near(Vector3 expected, Vector3 actual) { Assert.True(Vector3.Distance(expected, actual) < 1e-3f, "expected " + expected + " got " + actual); }
-    static void Near(Quaternion expected, Quaternion actual) { Assert.True(Quaternion.Angle(expected, actual) < 0.01f, "expected " + expected.eulerAngles + " got " + actual.eulerAngles); }
 
     [Fact] // J23
     public void LocationStartsOnTheFixAndPlacesPointsFromLatitudeAndLongitude()

@@ -7,23 +7,6 @@ using Xunit;
 
 public class MediaTests : SceneTest
 {
-    static SendMessageObject Msg(Component target, string message, string param = "")
-    {
-        return new SendMessageObject { target = target.transform, message = message, param = param };
-    }
-
-    // Steps the frame loop until done() holds; the requests run on their own task meanwhile.
-    static void StepUntil(Func<bool> done)
-    {
-        var clock = Stopwatch.StartNew();
-        while (!done())
-        {
-            Assert.True(clock.Elapsed.TotalSeconds < 20, "timed out");
-            Host.Step(0.02f);
-            Thread.Sleep(2);
-        }
-    }
-
     [Fact] // J42
     public void PlayMobileVideosPlaysTheListAfterItsDelayThenSendsTheMessage()
     {

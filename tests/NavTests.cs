@@ -17,8 +17,6 @@ public class NavTests : SceneTest
     static Vector2 P(float x, float y) { return new Vector2(x, y); }
     static Vector3 V(float x, float y, float z) { return new Vector3(x, y, z); }
     static Quaternion Q(float x, float y, float z) { return Quaternion.Euler(x, y, z); }
-    static void Near(Vector3 expected, Vector3 actual) { Assert.True(Vector3.Distance(expected, actual) < 1e-3f, "expected " + expected + " got " + actual); }
-    static void Near(Quaternion expected, Quaternion actual) { Assert.True(Quaternion.Angle(expected, actual) < 0.01f, "expected " + expected.eulerAngles + " got " + actual.eulerAngles); }
     static T Inactive<T>(string name) where T : Component
     {
         var go = new GameObject(name);

@@ -16,11 +16,6 @@ public class RenderTests : SceneTest
         return cam;
     }
 
-    static void Near(Vector3 expected, Vector3 actual, float eps = 1e-3f)
-    {
-        Assert.True(Vector3.Distance(expected, actual) < eps, "expected " + expected + " got " + actual);
-    }
-
     static void Near(Color expected, Color actual)
     {
         Assert.True(Vector4.Distance(expected, actual) < 1e-3f, "expected " + expected + " got " + actual);

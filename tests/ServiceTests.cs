@@ -13,17 +13,6 @@ public class ServiceTests : SceneTest
     string Www { get { return Path.Combine(Root, "www"); } }
     static string Persistent(string path) { return Path.Combine(Application.persistentDataPath, path); }
 
-    static void StepUntil(Func<bool> done)
-    {
-        var clock = Stopwatch.StartNew();
-        while (!done())
-        {
-            Assert.True(clock.Elapsed.TotalSeconds < 20, "timed out");
-            Host.Step(0.02f);
-            Thread.Sleep(2);
-        }
-    }
-
     static bool Shown(string text) { return Host.Drawn.Exists(d => d.Text == text); }
 
     // Clicks the drawn button with this text, then runs the frame.

@@ -47,6 +47,33 @@ public abstract class SceneTest : IDisposable
         return go.AddComponent<T>();
     }
 
+    protected static SendMessageObject Msg(Component target, string message, string param = "")
+    {
+        return new SendMessageObject { target = target == null ? null : target.transform, message = message, param = param };
+    }
+
+    // Steps the frame loop until done() holds; requests run on their own task meanwhile.
+    protected static void StepUntil(Func<bool> done)
+    {
+        var clock = System.Diagnostics.Stopwatch.StartNew();
+        while (!done())
+        {
+            Assert.True(clock.Elapsed.TotalSeconds < 20, "timed out");
+            Host.Step(0.02f);
+            System.Threading.Thread.Sleep(2);
+        }
+    }
+
+    protected static void Near(Vector3 expected, Vector3 actual, float tolerance = 1e-3f)
+    {
+        Assert.True(Vector3.Distance(expected, actual) < tolerance, "expected " + expected + " got " + actual);
+    }
+
+    protected static void Near(Quaternion expected, Quaternion actual)
+    {
+        Assert.True(Quaternion.Angle(expected, actual) < 0.01f, "expected " + expected.eulerAngles + " got " + actual.eulerAngles);
+    }
+
     protected static bool Logged(string text)
     {
         return Host.Log.Exists(l => l.Value.Contains(text));

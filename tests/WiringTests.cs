@@ -3,11 +3,6 @@ using Xunit;
 
 public class WiringTests : SceneTest
 {
-    static SendMessageObject Msg(Component target, string message, string param = "")
-    {
-        return new SendMessageObject { target = target == null ? null : target.transform, message = message, param = param };
-    }
-
     [Fact] // J11
     public void SendMessageBehaviourSendsAfterItsDelayAndToItselfWhenNoTarget()
     {
