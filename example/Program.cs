@@ -17,6 +17,7 @@ public static class Program
         }
         Host.Reset(Path.Combine(Path.GetTempPath(), "visit-guide-start"));
         Host.SetScreen(1280, 800);
+        Host.ResourcesFolder = Path.Combine(AppContext.BaseDirectory, "Resources");
         MainScene scene = MainScene.Build(mode);
         Host.Step(90, 1f / 30f);
         Console.WriteLine("--");

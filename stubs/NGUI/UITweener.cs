@@ -14,8 +14,6 @@ public abstract class UITweener : MonoBehaviour
     float m_factor;
     float m_sign = 1f;
 
-    public float tweenFactor { get { return m_factor; } set { m_factor = Mathf.Clamp01(value); } }
-
     // While enabled, the factor moves by deltaTime / duration each frame; a Once tween stops at the
     // end, disables itself and runs onFinished.
     void Update()

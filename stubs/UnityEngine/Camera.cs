@@ -2,7 +2,6 @@
 // view matrices, and the conversions between world, viewport and screen points, with Unity's conventions.
 namespace UnityEngine
 {
-    public enum CameraClearFlags { Skybox = 1, SolidColor = 2, Depth = 3, Nothing = 4 }
 
     public class Camera : Behaviour
     {
@@ -15,7 +14,6 @@ namespace UnityEngine
         [SerializeField] bool m_customProjection;
         [SerializeField] Matrix4x4 m_projection;
         [SerializeField] float m_depth;
-        [SerializeField] CameraClearFlags m_clearFlags = CameraClearFlags.Skybox;
         [SerializeField] Color m_backgroundColor = new Color(0.19215687f, 0.3019608f, 0.4745098f, 0.019607844f);
         [SerializeField] RenderTexture m_targetTexture;
 
@@ -40,7 +38,6 @@ namespace UnityEngine
         public float nearClipPlane { get { return m_near; } set { m_near = value; } }
         public float farClipPlane { get { return m_far; } set { m_far = value; } }
         public float depth { get { return m_depth; } set { m_depth = value; } }
-        public CameraClearFlags clearFlags { get { return m_clearFlags; } set { m_clearFlags = value; } }
         public Color backgroundColor { get { return m_backgroundColor; } set { m_backgroundColor = value; } }
         public RenderTexture targetTexture { get { return m_targetTexture; } set { m_targetTexture = value; } }
 
@@ -141,11 +138,11 @@ namespace UnityEngine
             return new Vector3(p.x / p.w, p.y / p.w, p.z / p.w);
         }
 
-        // Nothing is drawn; a target texture is cleared as the camera's clear flags say and marked rendered.
+        // Nothing is drawn; a target texture is filled with the background colour and marked rendered.
         public void Render()
         {
             if (m_targetTexture == null) return;
-            if (m_clearFlags == CameraClearFlags.Skybox || m_clearFlags == CameraClearFlags.SolidColor) m_targetTexture.Fill(m_backgroundColor);
+            m_targetTexture.Fill(m_backgroundColor);
             m_targetTexture.m_renderCount++;
         }
     }

@@ -37,8 +37,6 @@ namespace UnityEngine
         public void SendMessage(string methodName, object value) { gameObject.SendMessage(methodName, value); }
         public void SendMessage(string methodName, SendMessageOptions options) { gameObject.SendMessage(methodName, options); }
         public void SendMessage(string methodName, object value, SendMessageOptions options) { gameObject.SendMessage(methodName, value, options); }
-        public void SendMessageUpwards(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { gameObject.SendMessageUpwards(methodName, value, options); }
-        public void BroadcastMessage(string methodName, object value = null, SendMessageOptions options = SendMessageOptions.RequireReceiver) { gameObject.BroadcastMessage(methodName, value, options); }
 
         public Renderer renderer { get { return gameObject.renderer; } }
         public Camera camera { get { return gameObject.camera; } }
@@ -78,17 +76,12 @@ namespace UnityEngine
 
         public static void print(object message) { Debug.Log(message); }
 
-        public void Invoke(string methodName, float time) { Scene.AddInvoke(this, methodName, time, -1f); }
+        public void Invoke(string methodName, float time) { Scene.AddInvoke(this, methodName, time); }
         public void CancelInvoke() { Scene.CancelInvoke(this, null); }
         public void CancelInvoke(string methodName) { Scene.CancelInvoke(this, methodName); }
         public bool IsInvoking() { return Scene.IsInvoking(this, null); }
         public bool IsInvoking(string methodName) { return Scene.IsInvoking(this, methodName); }
 
-        public Coroutine StartCoroutine(IEnumerator routine) { return Scene.StartCoroutine(this, routine, null); }
-        public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
-        public Coroutine StartCoroutine(string methodName, object value)
-        {
-            return Messages.Call(this, methodName, value) as Coroutine;
-        }
+        public Coroutine StartCoroutine(IEnumerator routine) { return Scene.StartCoroutine(this, routine); }
     }
 }

@@ -21,17 +21,15 @@ namespace UnityEngine
     public sealed class Coroutine : YieldInstruction
     {
         internal readonly MonoBehaviour m_owner;
-        internal readonly IEnumerator m_root;
-        internal readonly string m_methodName;
         internal bool m_done;
         readonly Stack<IEnumerator> m_stack = new Stack<IEnumerator>();
         object m_wait;
         float m_resumeAt;
         int m_frame;
 
-        internal Coroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+        internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
-            m_owner = owner; m_root = routine; m_methodName = methodName;
+            m_owner = owner;
             m_stack.Push(routine);
         }
 

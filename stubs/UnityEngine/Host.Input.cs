@@ -214,7 +214,7 @@ namespace UnityEngine
                     MonoBehaviour b = kv.Value;
                     if (!b.m_on || b.m_destroyed) continue;
                     GUI.BeginCall(b, e);
-                    Messages.Call(b, "OnGUI", null, false);
+                    Messages.Call(b, "OnGUI", null);
                     s_guiDepths[b] = GUI.depth;
                 }
                 GUI.EndPass(template.type == EventType.MouseUp);

@@ -81,7 +81,7 @@ namespace UnityEngine
         }
 
         // Sends OnApplicationPause or OnApplicationQuit to every active script, as the device does.
-        public static void Pause(bool paused) { Scene.BroadcastWith("OnApplicationPause", paused); }
+        public static void Pause(bool paused) { Scene.Broadcast("OnApplicationPause", paused); }
         public static void Quit() { Scene.Broadcast("OnApplicationQuit"); }
     }
 }

@@ -82,15 +82,16 @@ namespace UnityEngine
         // object to another, pointing references into the copied hierarchy at their copies.
         internal static void CopyFields(object from, object to, Dictionary<Object, Object> map)
         {
-            for (Type t = from.GetType(); t != null && t != typeof(Object); t = t.BaseType)
-            {
+            foreach (FieldInfo f in SerializedFields(from.GetType(), typeof(Object))) f.SetValue(to, CopyValue(f.GetValue(from), map));
+        }
+
+        // The fields Unity serializes, from type up to stop: public or [SerializeField], neither
+        // [NonSerialized] nor readonly.
+        static IEnumerable<FieldInfo> SerializedFields(Type type, Type stop)
+        {
+            for (Type t = type; t != null && t != stop && t != typeof(object); t = t.BaseType)
                 foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-                {
-                    if (f.IsNotSerialized || f.IsInitOnly || f.IsLiteral) continue;
-                    if (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) continue;
-                    f.SetValue(to, CopyValue(f.GetValue(from), map));
-                }
-            }
+                    if (!f.IsNotSerialized && !f.IsInitOnly && (f.IsPublic || f.GetCustomAttribute<SerializeField>() != null)) yield return f;
         }
 
         // Gives null serialized fields the value Unity's serializer would: an empty string, array
@@ -98,24 +99,21 @@ namespace UnityEngine
         internal static void Populate(object target, int depth)
         {
             if (depth > 7) return;
-            for (Type t = target.GetType(); t != null && t != typeof(MonoBehaviour) && t != typeof(object); t = t.BaseType)
+            foreach (FieldInfo f in SerializedFields(target.GetType(), typeof(MonoBehaviour)))
             {
-                foreach (FieldInfo f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                if (f.GetValue(target) != null) continue;
+                Type ft = f.FieldType;
+                object v = null;
+                if (ft == typeof(string)) v = "";
+                else if (ft.IsArray && ft.GetArrayRank() == 1) v = Array.CreateInstance(ft.GetElementType(), 0);
+                else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) v = Activator.CreateInstance(ft);
+                else if (ft.IsClass && !ft.IsAbstract && !typeof(Object).IsAssignableFrom(ft) && !typeof(Delegate).IsAssignableFrom(ft)
+                    && ft.GetCustomAttribute<SerializableAttribute>() != null && ft.GetConstructor(Type.EmptyTypes) != null)
                 {
-                    if (f.IsNotSerialized || f.IsInitOnly || (!f.IsPublic && f.GetCustomAttribute<SerializeField>() == null) || f.GetValue(target) != null) continue;
-                    Type ft = f.FieldType;
-                    object v = null;
-                    if (ft == typeof(string)) v = "";
-                    else if (ft.IsArray && ft.GetArrayRank() == 1) v = Array.CreateInstance(ft.GetElementType(), 0);
-                    else if (ft.IsGenericType && ft.GetGenericTypeDefinition() == typeof(List<>)) v = Activator.CreateInstance(ft);
-                    else if (ft.IsClass && !ft.IsAbstract && !typeof(Object).IsAssignableFrom(ft) && !typeof(Delegate).IsAssignableFrom(ft)
-                        && ft.GetCustomAttribute<SerializableAttribute>() != null && ft.GetConstructor(Type.EmptyTypes) != null)
-                    {
-                        v = Activator.CreateInstance(ft);
-                        Populate(v, depth + 1);
-                    }
-                    if (v != null) f.SetValue(target, v);
+                    v = Activator.CreateInstance(ft);
+                    Populate(v, depth + 1);
                 }
+                if (v != null) f.SetValue(target, v);
             }
         }
 

@@ -15,7 +15,7 @@ namespace UnityEngine
         static readonly List<InvokeEntry> s_invokes = new List<InvokeEntry>();
         static readonly List<Coroutine> s_coroutines = new List<Coroutine>();
 
-        class InvokeEntry { public MonoBehaviour owner; public string method; public float time; public float repeat; }
+        class InvokeEntry { public MonoBehaviour owner; public string method; public float time; }
 
         internal static void Clear()
         {
@@ -27,7 +27,6 @@ namespace UnityEngine
         internal static void Unregister(GameObject go) { s_objects.Remove(go); }
         internal static IEnumerable<GameObject> AllObjects() { return s_objects.ToArray(); }
         internal static IEnumerable<GameObject> Roots() { return s_objects.FindAll(g => g.transform.parent == null); }
-        internal static void Reparented(GameObject go) { }
 
         // A component has been attached: it wakes now if its object is active.
         internal static void Added(Component c, bool wake = true)
@@ -42,7 +41,7 @@ namespace UnityEngine
             if (!c.m_awoken)
             {
                 c.m_awoken = true;
-                if (c is MonoBehaviour) Messages.Call(c, "Awake", null, false);
+                if (c is MonoBehaviour) Messages.Call(c, "Awake", null);
             }
             if (c is Behaviour b) EnabledChanged(b);
         }
@@ -57,7 +56,7 @@ namespace UnityEngine
                 else
                 {
                     if (c is Behaviour b) EnabledChanged(b);
-                    if (c is MonoBehaviour m) StopCoroutines(m, r => true);
+                    if (c is MonoBehaviour m) StopCoroutines(m);
                 }
             }
             foreach (Transform child in go.transform.m_children.ToArray()) Refresh(child.gameObject);
@@ -68,7 +67,7 @@ namespace UnityEngine
             bool on = b.m_enabled && !b.m_destroyed && b.gameObject.activeInHierarchy;
             if (on == b.m_on) return;
             b.m_on = on;
-            if (b is MonoBehaviour) Messages.Call(b, on ? "OnEnable" : "OnDisable", null, false);
+            if (b is MonoBehaviour) Messages.Call(b, on ? "OnEnable" : "OnDisable", null);
         }
 
         internal static void ScheduleDestroy(Object obj, float time) { s_destroys.Add(new KeyValuePair<Object, float>(obj, time)); }
@@ -97,8 +96,8 @@ namespace UnityEngine
         {
             if (c is MonoBehaviour m)
             {
-                if (c.m_awoken) Messages.Call(c, "OnDestroy", null, false);
-                StopCoroutines(m, r => true);
+                if (c.m_awoken) Messages.Call(c, "OnDestroy", null);
+                StopCoroutines(m);
                 CancelInvoke(m, null);
             }
             c.m_destroyed = true;
@@ -106,13 +105,7 @@ namespace UnityEngine
 
         // ---- the frame's phases ----
 
-        internal static void Broadcast(string message)
-        {
-            foreach (Component c in s_components.ToArray())
-                if (c is MonoBehaviour b && b.m_on && !b.m_destroyed && Messages.Has(b.GetType(), message)) Messages.Call(b, message, null, false);
-        }
-
-        internal static void BroadcastWith(string message, object value)
+        internal static void Broadcast(string message, object value = null)
         {
             foreach (Component c in s_components.ToArray())
                 if (c is MonoBehaviour b && b.m_on && !b.m_destroyed && Messages.Has(b.GetType(), message)) Messages.Call(b, message, value);
@@ -125,7 +118,7 @@ namespace UnityEngine
                 if (c is MonoBehaviour b && b.m_on && !b.m_started && !b.m_destroyed)
                 {
                     b.m_started = true;
-                    Messages.Call(b, "Start", null, false);
+                    Messages.Call(b, "Start", null);
                 }
             }
         }
@@ -135,8 +128,8 @@ namespace UnityEngine
             foreach (InvokeEntry e in s_invokes.ToArray())
             {
                 if (!s_invokes.Contains(e) || e.time > Time.time) continue;
-                if (e.repeat < 0f) s_invokes.Remove(e); else e.time += Mathf.Max(e.repeat, 0.0001f);
-                if (e.owner) Messages.Call(e.owner, e.method, null, true);
+                s_invokes.Remove(e);
+                if (e.owner) Messages.Call(e.owner, e.method, null);
             }
         }
 
@@ -150,18 +143,18 @@ namespace UnityEngine
             }
         }
 
-        internal static void AddInvoke(MonoBehaviour owner, string method, float delay, float repeat)
+        internal static void AddInvoke(MonoBehaviour owner, string method, float delay)
         {
-            s_invokes.Add(new InvokeEntry { owner = owner, method = method, time = Time.time + delay, repeat = repeat });
+            s_invokes.Add(new InvokeEntry { owner = owner, method = method, time = Time.time + delay });
         }
         internal static void CancelInvoke(MonoBehaviour owner, string method) { s_invokes.RemoveAll(e => e.owner == owner && (method == null || e.method == method)); }
         internal static bool IsInvoking(MonoBehaviour owner, string method) { return s_invokes.Exists(e => e.owner == owner && (method == null || e.method == method)); }
 
         // ---- coroutines ----
 
-        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine, string methodName)
+        internal static Coroutine StartCoroutine(MonoBehaviour owner, IEnumerator routine)
         {
-            var c = new Coroutine(owner, routine, methodName);
+            var c = new Coroutine(owner, routine);
             if (!owner.gameObject.activeInHierarchy)
             {
                 Debug.LogError("Coroutine couldn't be started because the the game object '" + owner.name + "' is inactive!", owner);
@@ -173,10 +166,10 @@ namespace UnityEngine
             return c;
         }
 
-        internal static void StopCoroutines(MonoBehaviour owner, Predicate<Coroutine> which)
+        internal static void StopCoroutines(MonoBehaviour owner)
         {
             foreach (Coroutine c in s_coroutines.ToArray())
-                if (c.m_owner == owner && which(c)) { c.m_done = true; s_coroutines.Remove(c); }
+                if (c.m_owner == owner) { c.m_done = true; s_coroutines.Remove(c); }
         }
 
         // A coroutine that waits on another resumes in the frame that one ends, as in Unity.
@@ -229,14 +222,12 @@ namespace UnityEngine
             {
                 if (!(c is MonoBehaviour) || c.m_destroyed || Find(c.GetType(), name).Length == 0) continue;
                 any = true;
-                Call(c, name, value, true);
+                Call(c, name, value);
             }
             return any;
         }
 
-        internal static object Call(Component target, string name, object value) { return Call(target, name, value, true); }
-
-        internal static object Call(Component target, string name, object value, bool unused)
+        internal static object Call(Component target, string name, object value)
         {
             MethodInfo[] ms = Find(target.GetType(), name);
             if (ms.Length == 0) return null;
@@ -256,7 +247,7 @@ namespace UnityEngine
             object r;
             try { r = m.Invoke(m.IsStatic ? null : target, args); }
             catch (TargetInvocationException e) { Debug.LogException(e.InnerException, target); return null; }
-            if (r is IEnumerator routine && target is MonoBehaviour mb && mb.gameObject.activeInHierarchy) return Scene.StartCoroutine(mb, routine, name);
+            if (r is IEnumerator routine && target is MonoBehaviour mb && mb.gameObject.activeInHierarchy) return Scene.StartCoroutine(mb, routine);
             return r;
         }
     }
