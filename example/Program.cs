@@ -9,10 +9,11 @@ public static class Program
 {
     public static int Main(string[] args)
     {
+        string[] modes = { "arMode", "flightMode", "groundMode", "gpsMode", "galleryMode", "mapMode" };
         NavManager.NavState mode = NavManager.NavState.flightMode;
-        if (args.Length > 0 && !Enum.TryParse(args[0], out mode))
+        if (args.Length > 0 && (Array.IndexOf(modes, args[0]) < 0 || !Enum.TryParse(args[0], out mode)))
         {
-            Console.Error.WriteLine("unknown start mode " + args[0] + "; one of: " + string.Join(", ", Enum.GetNames(typeof(NavManager.NavState))));
+            Console.Error.WriteLine("unknown start mode " + args[0] + "; usage: dotnet run --project example [" + string.Join("|", modes) + "]");
             return 2;
         }
         Host.Reset(Path.Combine(Path.GetTempPath(), "visit-guide-start"));

@@ -198,6 +198,13 @@ public class FlowTests : SceneTest
         Make<LanguageManager>("manager2").lc = lc;
         Host.Step(0.05f);
         Assert.Equal(LanguageController.Languages.French, lc.m_OnStartLanguage);
+
+        // The start's scene: the language switch leaves GPS on.
+        MainScene scene = MainScene.Build(NavManager.NavState.gpsMode);
+        Host.Step(0.05f);
+        scene.Language.ToggleLanguage();
+        scene.Language.ToggleLanguage();
+        Assert.True(scene.Gps.isActiveAndEnabled && scene.Language.frgps.gameObject.activeSelf && !scene.Language.engps.gameObject.activeSelf);
         Localization.language = "Français";
     }
 
@@ -241,6 +248,18 @@ public class FlowTests : SceneTest
         Ok(signal);
         Assert.False(windows.IsDisplayingWindows());
         Assert.Equal(new[] { "Ping:empty", "Ping:empty" }, rec.Got);
+
+        // The start's scene: GPS settings saved, its restore window shows at start until OK; hiding the windows hides all.
+        PlayerPrefs.SetFloat("Custom_gpsPositionX", 1f);
+        PlayerPrefs.SetFloat("Custom_gpsPositionY", 1f);
+        MainScene scene = MainScene.Build(NavManager.NavState.gpsMode);
+        Host.Step(30, 0.1f);
+        Assert.True(Panel(scene.Gps.m_gotoRestoreWindow).activeSelf);
+        Ok(scene.Gps.m_gotoRestoreWindow);
+        Assert.False(scene.Windows.IsDisplayingWindows() || Panel(scene.Gps.m_gotoRestoreWindow).activeSelf);
+        scene.Windows.AddWindow(scene.Gps.gpsManager.m_messageTooFar);
+        scene.Windows.ClearWindows();
+        Assert.False(Panel(scene.Gps.gpsManager.m_messageTooFar).activeSelf);
     }
 
     [Fact] // J09

@@ -201,6 +201,14 @@ public class GpsTests : SceneTest
         Near(new Vector3(76.131f, -2f + 1.65f, 108.620f), s.Target.position, 0.01f);
         Assert.True(s.Gps.m_WarningPopup.gameObject.activeSelf);
         Assert.Single(s.Rec.Got);
+
+        // The start's scene: GPS runs with the gpsMode and stops when it is left.
+        s.Gps.enabled = false;
+        MainScene scene = MainScene.Build(NavManager.NavState.gpsMode);
+        Host.Step(15, 0.1f);
+        Assert.NotEqual(Vector3.zero, scene.Gps.gpsDummyPoint.position);
+        scene.Modes.SetMapMode();
+        Assert.Equal(LocationServiceStatus.Stopped, Input.location.status);
     }
 
     [Fact] // J20

@@ -27,6 +27,7 @@ public class StartTests : SceneTest
         scene.StartMode.SetArMode();
         Assert.Equal(NavManager.NavState.gpsMode, scene.Nav.State);
         Assert.True(scene.Gps.enabled);
+        foreach (string bad in new[] { "42", "arMode,gpsMode", "homeMode" }) Assert.Equal(2, Program.Main(new[] { bad }));
     }
 
     [Fact] // J02
@@ -82,5 +83,12 @@ public class StartTests : SceneTest
         scene.Modes.SetHomeMode();
         Assert.True(scene.Views[NavManager.NavState.homeMode].activeSelf);
         Assert.False(scene.Views[NavManager.NavState.groundMode].activeSelf);
+
+        // The menu's toggles, clicked or set, switch the mode and its labels.
+        scene.Toggles[NavManager.NavState.mapMode].SendMessage("OnClick");
+        Assert.Equal(NavManager.NavState.mapMode, scene.Nav.State);
+        scene.Toggles[NavManager.NavState.gpsMode].value = true;
+        Assert.Equal(NavManager.NavState.gpsMode, scene.Nav.State);
+        Assert.Equal(scene.Texts.m_selectedColor, scene.Labels[NavManager.NavState.gpsMode].color);
     }
 }
