@@ -289,14 +289,15 @@ public class FullScreenImageController : MonoBehaviour
 		uiTex.mainTexture = p_text;
 		uiTex.width = uiTex.mainTexture.width;
 		uiTex.height = uiTex.mainTexture.height;
-		Rect src = new Rect (0.0f, 0.0f, uiParent.width, uiParent.height);
+		Rect src = new Rect (0.0f, 0.0f, imagePanel.width, imagePanel.height);
 		Rect dst = new Rect (0.0f, 0.0f, uiTex.width, uiTex.height);
-		Rect uiTextureRatio = TelletiaUiRect.getFitRect (src, dst);
+		Rect uiTextureRatio = TelletiaUiRect.getFitRect (dst, src);
 		int width = Mathf.RoundToInt (uiTextureRatio.width);
 		int height = Mathf.RoundToInt (uiTextureRatio.height);
 		if (uiParent.width != width || uiParent.height != height)
 			uiParent.SetDimensions (width, height);
 		m_ratioUIParent = (float)width / (float)height;
+		m_initialWidth = width;
 		// Makes LateUpdate reset position and width once before any input is taken.
 		m_isInit = false;
 		m_started = true;

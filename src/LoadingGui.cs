@@ -3,7 +3,7 @@ using UnityEngine;
 /// <summary>
 /// A loading bar drawn while the component is enabled: Normal shows LoadingPercent (0 to 1),
 /// UndeterminedSoftware a block that sweeps along the bar, UndeterminedNative only the info text
-/// beside the device's own indicator.
+/// beside the device's own indicator, which runs while the component is enabled in that mode.
 /// </summary>
 public class LoadingGui : MonoBehaviour {
 
@@ -20,6 +20,34 @@ public class LoadingGui : MonoBehaviour {
     public Texture barBackground;
     public Texture bar;
     public float sweepTime = 1.5f;
+
+    private bool m_indicatorOn;
+
+    void Update()
+    {
+        if (m_indicatorOn != (loadingBarType == LoadingGuiType.UndeterminedNative))
+        {
+            SetIndicator(!m_indicatorOn);
+        }
+    }
+
+    void OnDisable()
+    {
+        SetIndicator(false);
+    }
+
+    void SetIndicator(bool p_on)
+    {
+        if (p_on)
+        {
+            Handheld.StartActivityIndicator();
+        }
+        else if (m_indicatorOn)
+        {
+            Handheld.StopActivityIndicator();
+        }
+        m_indicatorOn = p_on;
+    }
 
     void OnGUI()
     {

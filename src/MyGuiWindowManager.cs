@@ -13,7 +13,9 @@ public class WindowManagerEvent : EventArgs
 
 /// <summary>
 /// Draws the message windows centred on the screen, in the order they were created, and reports
-/// each button press to onButtonWindowChanged; the callers remove the windows themselves.
+/// each button press to onButtonWindowChanged; the callers remove the windows themselves. A press
+/// goes to the windows from the top one down and stops at the first one it lands in, so the
+/// windows that one covers do not get it.
 /// </summary>
 public class MyGuiWindowManager : MonoBehaviour {
 
@@ -86,7 +88,12 @@ public class MyGuiWindowManager : MonoBehaviour {
             GUI.skin = skin;
         }
         GUI.depth = depth;
-        foreach (MessageWindow w in m_windows.ToArray())
+        MessageWindow[] windows = m_windows.ToArray();
+        if (Event.current.type != EventType.Repaint)
+        {
+            Array.Reverse(windows);
+        }
+        foreach (MessageWindow w in windows)
         {
             Rect rect = new Rect((Screen.width - w.size.x) / 2f, (Screen.height - w.size.y) / 2f, w.size.x, w.size.y);
             GUI.Box(rect, w.title);
@@ -110,6 +117,10 @@ public class MyGuiWindowManager : MonoBehaviour {
                 {
                     raise(w.id, WindowBtnState.No);
                 }
+            }
+            if (Event.current.type == EventType.MouseDown && rect.Contains(Event.current.mousePosition))
+            {
+                break;
             }
         }
     }

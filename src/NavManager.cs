@@ -18,8 +18,9 @@ public class NavModeObjects
 }
 
 /// <summary>
-/// Keeps the current viewing mode: it starts in startState once every Awake has run, then each
-/// Set*Mode shows that mode's objects and hides the other modes' ones.
+/// Keeps the current viewing mode: it starts in startState once every Awake has run, leaving the
+/// POIs to turn off in their own Start, then each Set*Mode shows that mode's objects and hides the
+/// other modes' ones.
 /// </summary>
 public class NavManager : MonoBehaviour {
 
@@ -138,7 +139,7 @@ public class NavManager : MonoBehaviour {
         m_state = p_state;
         foreach (PoiBehaviour poi in m_pois)
         {
-            if (poi.isOn)
+            if (poi.isOn && m_loadingState == LoadingState.READY)
             {
                 poi.HidePoi();
             }

@@ -284,8 +284,8 @@ public class FlowTests : SceneTest
         Make<MyGuiWindowManager>("windowManager");
         var got = new List<string>();
         MyGuiWindowManager.instance.onButtonWindowChanged += (s, e) => got.Add(e.windowID + ":" + e.buttonState);
-        MyGuiWindowManager.instance.createMessageWindow(120, new Vector2(400, 200), "Info", "Download?", MyGuiWindowManager.WindowType.YesNoBtn);
         MyGuiWindowManager.instance.createMessageWindow(110, new Vector2(300, 150), "Error", "No card", MyGuiWindowManager.WindowType.okBtn);
+        MyGuiWindowManager.instance.createMessageWindow(120, new Vector2(400, 200), "Info", "Download?", MyGuiWindowManager.WindowType.YesNoBtn);
         MyGuiWindowManager.instance.createMessageWindow(130, new Vector2(200, 100), "Wait", "...", MyGuiWindowManager.WindowType.normal);
         Host.Step(0.05f);
         Assert.Equal(new Rect(200, 200, 400, 200), Drawn("Box", "Info").Rect);
@@ -295,7 +295,8 @@ public class FlowTests : SceneTest
         Press("Non");
         Press("OK");
         Press("Oui");
-        Assert.Equal(new[] { "120:No", "110:Ok", "120:Yes" }, got);
+        // 110's OK lies under the later windows, so it does nothing.
+        Assert.Equal(new[] { "120:No", "120:Yes" }, got);
 
         MyGuiWindowManager.instance.removeWindow(110);
         MyGuiWindowManager.instance.createMessageWindow(120, new Vector2(400, 200), "Info 2", "", MyGuiWindowManager.WindowType.okBtn);

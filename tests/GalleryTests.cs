@@ -181,6 +181,20 @@ public class GalleryTests : SceneTest
         Host.Step(3, 0.05f);
         Assert.Equal(1000, frame.width);
         Assert.True(frame.transform.localPosition.magnitude < 1e-3f);
+
+        // A tall picture keeps its aspect in the viewer's 1000x500, whatever the last one's size.
+        v.Init(new Texture2D(300, 500));
+        Host.Step(2, 0.05f);
+        Assert.Equal(new[] { 300, 500 }, new[] { frame.width, frame.height });
+        Touches(new Vector2(400, 250), new Vector2(600, 250));
+        Touches(new Vector2(350, 250), new Vector2(650, 250));
+        Assert.Equal(new[] { 450, 750 }, new[] { frame.width, frame.height });
+        Touches();
+        Host.SetTouches(Host.Touch(0, new Vector2(500, 250), TouchPhase.Began, 2));
+        Host.Step(0.05f);
+        Touches();
+        Host.Step(3, 0.05f);
+        Assert.Equal(300, frame.width);
     }
 
     [Fact] // J39

@@ -128,7 +128,9 @@ public class GpsTests : SceneTest
         poi.toggleButtonGallery = Make<UIToggle>("gallery toggle");
         poi.toggleButton3D.group = poi.toggleButtonGallery.group = 3;
         Host.Step(0.1f);
-        Assert.True(galleryUi.activeSelf);
+        // The POIs, made after the NavManager, start after it.
+        Assert.True(galleryUi.activeSelf && nav.Loading == NavManager.LoadingState.READY);
+        Assert.False(poiUi.activeSelf || tower.isOn);
 
         poi.SendMessage("SetFromGallery", "0");
         poi.SendMessage("SetPoiView", "Tower");

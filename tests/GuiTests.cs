@@ -183,6 +183,14 @@ public class GuiTests : SceneTest
         Host.Step(0.75f);
         Assert.DoesNotContain(Host.Drawn, d => d.Texture == bar);
         Assert.Equal("Downloading", Drawn(gui, "Label").Text);
+        Assert.True(Host.ActivityIndicator);
+        gui.loadingBarType = LoadingGui.LoadingGuiType.Normal;
+        Host.Step(0.05f);
+        Assert.False(Host.ActivityIndicator);
+        gui.loadingBarType = LoadingGui.LoadingGuiType.UndeterminedNative;
+        Host.Step(0.05f);
+        gui.enabled = false;
+        Assert.False(Host.ActivityIndicator);
     }
 
     [Fact] // J58

@@ -265,6 +265,7 @@ public class ServiceTests : SceneTest
         Assert.Equal("dat", File.ReadAllText(Persistent("QCAR/sub/visit.dat")));
         Assert.False(File.Exists(Persistent("QCAR/stale.dat")));
         Assert.Equal(LoadingGui.LoadingGuiType.UndeterminedNative, obb.uiLoading.loadingBarType);
+        Assert.True(Host.ActivityIndicator);
         Assert.False(Host.QuitRequested);
     }
 

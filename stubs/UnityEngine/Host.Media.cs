@@ -1,6 +1,7 @@
 // The host's part for the stand-in's media and device side: the clips the scene's assets would
-// hold, the movies played, the calls made to the device's Java side and the answers it gives, and
-// the frame step that advances animations, audio and particles.
+// hold, the movies played, whether the activity indicator runs, the calls made to the device's
+// Java side and the answers it gives, and the frame step that advances animations, audio and
+// particles.
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -25,13 +26,14 @@ namespace UnityEngine
 
         public static readonly List<Movie> Movies = new List<Movie>();
         public static readonly List<JavaCall> JavaCalls = new List<JavaCall>();
+        public static bool ActivityIndicator;
         static readonly Dictionary<string, object> s_javaAnswers = new Dictionary<string, object>();
         // The frames a level started with Application.LoadLevelAsync takes to load (0: done at once).
         public static int LevelLoadFrames;
 
         static partial void ResetMedia()
         {
-            Movies.Clear(); JavaCalls.Clear(); s_javaAnswers.Clear(); LevelLoadFrames = 0;
+            Movies.Clear(); JavaCalls.Clear(); s_javaAnswers.Clear(); LevelLoadFrames = 0; ActivityIndicator = false;
         }
 
         // Animations, audio and particles advance by the frame's delta, after the scripts' Update.

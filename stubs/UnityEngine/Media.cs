@@ -1,5 +1,6 @@
-// Stand-in for the Unity engine's animation, audio, particle and movie parts (Unity engine API, not
-// available here): plain state that the host's frame loop advances by Time.deltaTime (Host.Media.cs).
+// Stand-in for the Unity engine's animation, audio, particle, movie and activity indicator parts
+// (Unity engine API, not available here): plain state that the host's frame loop advances by
+// Time.deltaTime (Host.Media.cs).
 using System.Collections.Generic;
 
 namespace UnityEngine
@@ -333,9 +334,12 @@ namespace UnityEngine
     public enum FullScreenMovieControlMode { Full = 0, Minimal = 1, CancelOnInput = 2, Hidden = 3 }
     public enum FullScreenMovieScalingMode { None = 0, AspectFit = 1, AspectFill = 2, Fill = 3 }
 
-    // The device's movie player: each movie asked for is recorded for the host (Host.Movies).
+    // The device's movie player and activity indicator: each movie asked for is recorded for the
+    // host (Host.Movies), and whether the indicator runs is kept there (Host.ActivityIndicator).
     public static class Handheld
     {
+        public static void StartActivityIndicator() { Host.ActivityIndicator = true; }
+        public static void StopActivityIndicator() { Host.ActivityIndicator = false; }
         public static bool PlayFullScreenMovie(string path, Color bgColor, FullScreenMovieControlMode controlMode, FullScreenMovieScalingMode scalingMode)
         {
             Host.Movies.Add(new Host.Movie { path = path, bgColor = bgColor, controlMode = controlMode, scalingMode = scalingMode });
