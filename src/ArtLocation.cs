@@ -337,9 +337,10 @@ public class ArtLocation : MonoBehaviour
         // angle between A and B in radians
         double angle = CourseFromAToB((p_d_Lat1 * Mathf.Deg2Rad), (p_d_Long1 * Mathf.Deg2Rad), (p_d_Lat2 * Mathf.Deg2Rad), (p_d_Long2 * Mathf.Deg2Rad));
 
-        // x = distance·sin(course) and z = distance·cos(course); altitude goes straight to y.
+        // x = −distance·sin(course), since the course's longitude sign is reversed and east is +x;
+        // z = distance·cos(course); altitude goes straight to y.
         // Example: 100 m with course 0 gives (0, alt, 100).
-        return new Vector3((float)(distance * System.Math.Sin(angle)), p_f_Altitude, (float)(distance * System.Math.Cos(angle)));
+        return new Vector3((float)(-distance * System.Math.Sin(angle)), p_f_Altitude, (float)(distance * System.Math.Cos(angle)));
     }
 
     // reference surfaces (ellipsoids)
@@ -502,7 +503,7 @@ public class ArtLocation : MonoBehaviour
 
     private static void Set_Lambert2Etendu()
     {
-        _a = 6378388.0;
+        _a = 6378249.2;
         _e = 0.082483256760;
 
         phi_0 = 0.8168140899333461;       // 46.8 degrees
@@ -519,7 +520,7 @@ public class ArtLocation : MonoBehaviour
 
     private static void Set_LambertZone2()
     {
-        _a = 6378388.0;
+        _a = 6378249.2;
         _e = 0.082483256760;
 
         phi_0 = 0.8168140899333461;       // 46.8 degrees
@@ -537,10 +538,8 @@ public class ArtLocation : MonoBehaviour
 
     private static void Set_Lambert93()
     {
-        // This keeps the ellipsoid of the other zones; the axis and eccentricity are not replaced
-        // here.
-        _a = 6378388.0;
-        _e = 0.082483256760;
+        _a = 6378137.0;
+        _e = 0.0818191910428;
 
         phi_0 = 0.8115781021773631;       // 46.5 degrees
         phi_1 = 0.767944870877505;        // 44 degrees

@@ -296,9 +296,8 @@ public class CustomGpsBehaviour : MonoBehaviour
 
     void UpdateCustomRotation()
     {
-        // eulerAngles.y is in the range 0 to 360, so the clamp to -180..180 acts on that range.
-        // For example, 350 plus a nudge stays near 180 instead of wrapping back to -10.
-        float rotX = arGameObject.localRotation.eulerAngles.y;
+        // eulerAngles.y is in the range 0 to 360, so it is made signed (-180..180) before the clamp.
+        float rotX = Mathf.Repeat(arGameObject.localRotation.eulerAngles.y + 180f, 360f) - 180f;
         rotX = gpsRotationLimit.Clamp(rotX + m_gpsPosController.Axis.x * maxRotationSpeed * Time.deltaTime);
         arGameObject.localRotation = Quaternion.Euler(0, rotX, 0);
     }

@@ -162,7 +162,8 @@ public class FlightNav : MonoBehaviour
         if (Mathf.Abs(rotationAngleVelocity.y) > minRotationVelocity)
         {
             float rotY = rotationAngleVelocity.y * Time.deltaTime;
-            transform.Rotate(Vector3.right, (invert2FingerLookAtY) ? -rotY : rotY);
+            float pitch = Mathf.Repeat(transform.eulerAngles.x + 180f, 360f) - 180f;
+            transform.Rotate(Vector3.right, ClampAngle(pitch + ((invert2FingerLookAtY) ? -rotY : rotY), upDownAngleLimit.min, upDownAngleLimit.max) - pitch);
             rotationAngleVelocity.y *= rotationVelocityCoeff;
         }
 
@@ -437,11 +438,9 @@ public class FlightNav : MonoBehaviour
             Vector3 move = (projectedMouseRay.direction * projectedMouseRayDist - realMouseRay.direction * realMouseRayDist);
             move.y = 0;
 
-            // The check compares against a per-frame limit, but the clamp uses maxDragSpeed
-            // without deltaTime, so a move only ever shrinks to maxDragSpeed units.
             if (move.magnitude > maxDragSpeed * Time.deltaTime)
             {
-                move = Vector3.ClampMagnitude(move, maxDragSpeed);
+                move = Vector3.ClampMagnitude(move, maxDragSpeed * Time.deltaTime);
             }
 
             if (useCharacterController && controller != null)
@@ -482,7 +481,8 @@ public class FlightNav : MonoBehaviour
 
         // Pitch is applied around the local right axis and yaw around world up, so the horizon
         // stays level.
-        transform.Rotate(Vector3.right, (invert2FingerLookAtY) ? -rotationAngle.y : rotationAngle.y, Space.Self);
+        float pitch = Mathf.Repeat(transform.eulerAngles.x + 180f, 360f) - 180f;
+        transform.Rotate(Vector3.right, ClampAngle(pitch + ((invert2FingerLookAtY) ? -rotationAngle.y : rotationAngle.y), upDownAngleLimit.min, upDownAngleLimit.max) - pitch, Space.Self);
         transform.Rotate(Vector3.up, (invert2FingerLookAtX) ? -rotationAngle.x : rotationAngle.x, Space.World);
 
         Vector3 euler = transform.rotation.eulerAngles;

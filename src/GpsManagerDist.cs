@@ -268,9 +268,8 @@ public class GpsManagerDist : TelletiaManagerTemplate<GpsManagerDist>
     {
         Input.location.Start(m_f_DesiredAccuracyInMeters, m_f_UpdateDistanceInMeters);
         
-        // Polls once a second until the service leaves Initializing; the timer adds only the frame
-        // time after each wait, so the message repeats much less often than the repeat time
-        // suggests.
+        // Polls once a second until the service leaves Initializing; the timer counts the seconds
+        // waited.
         while (Input.location.status == LocationServiceStatus.Initializing)
         {
         	if( m_f_WarningRepeatDeltaTimeInitialization >= m_f_WarningRepeatTime)
@@ -279,7 +278,7 @@ public class GpsManagerDist : TelletiaManagerTemplate<GpsManagerDist>
 				m_f_WarningRepeatDeltaTimeInitialization = 0.0f;
 			}
             yield return new WaitForSeconds(1);
-            m_f_WarningRepeatDeltaTimeInitialization += Time.deltaTime;
+            m_f_WarningRepeatDeltaTimeInitialization += 1.0f;
         }
 
         // Success is assumed for any state other than failed or stopped while the user allows

@@ -22,17 +22,13 @@ public class RepeatButton : MonoBehaviour {
     }
 
 	void Update() {
-		// Sends only while the time is before mNextClick, and each send moves that time forward,
-		// so the messages keep firing every frame until pressing stops or a frame takes longer
-		// than the interval.
-		if (mIsPressed && Time.realtimeSinceStartup < mNextClick) {
+		if (mIsPressed && Time.realtimeSinceStartup >= mNextClick) {
             mNextClick = Time.realtimeSinceStartup + interval;
             foreach (SendMessageObject s in SendMessagesOnRepeatedClicks)
             {
                 s.Send();
             }
 		} else if (!mIsPressed && Time.realtimeSinceStartup < mNextClick) {
-			mNextClick = Time.realtimeSinceStartup + interval;
             foreach (SendMessageObject s in SendMessagesOnNotClicked)
             {
                 s.Send();

@@ -31,8 +31,7 @@ public class StartModeController : MonoBehaviour {
 
     public void SetArMode()
     {
-        // Sets gpsMode, not arMode, despite the method's name.
-        startMode = NavManager.NavState.gpsMode;
+        startMode = NavManager.NavState.arMode;
         SetSelectedMode();
         Start();
     }

@@ -85,8 +85,8 @@ public class TelletiaCameraFromAToB : MonoBehaviour {
 			speedrot = 0;
 			speedpos = 0;
 			
-			// Both values grow by the same step, so this ends after 200 frames; the speed depends
-			// on frame rate, not on time.
+			// Both values grow by the same step, rounded to whole 200ths so float error adds no
+			// frame: this ends after 200 frames; the speed depends on frame rate, not on time.
 			while(speedrot < 1 && speedpos < 1)
 			{
 				// The waypoint climbs 3 units a frame for the first 50 frames and then drops 1
@@ -101,8 +101,8 @@ public class TelletiaCameraFromAToB : MonoBehaviour {
 					storage.position = new Vector3(storage.position.x, storage.position.y - 1, storage.position.z);
 				}
 				
-				speedrot += .005f;
-				speedpos += .005f;
+				speedrot = Mathf.Round((speedrot + .005f) * 200f) / 200f;
+				speedpos = Mathf.Round((speedpos + .005f) * 200f) / 200f;
 				
 				cam.position = Vector3.Lerp(startpos, storage.position, speedpos);
 				cam.rotation = Quaternion.Lerp(startrot, goal.rotation, speedrot);

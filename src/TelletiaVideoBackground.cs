@@ -349,13 +349,14 @@ public class TelletiaVideoBackground : MonoBehaviour
 
             if (ShouldFitWidth())
             {
-                // orthographicSize is half the view height, so H/W makes the visible half width
-                // exactly 1, the mesh's unscaled half width. 1.0 makes the half height 1 instead.
-                orthoSize = (float)mScreenHeight / (float)mScreenWidth;
+                // orthographicSize is half the view height, so H/W times the mesh's half width across
+                // the screen (1, or its Z scale once turned in portrait) makes the visible half width
+                // match it. Otherwise the half height is the mesh's half height up the screen.
+                orthoSize = (float)mScreenHeight / (float)mScreenWidth * (mScreenWidth > mScreenHeight ? 1.0f : this.gameObject.transform.localScale.z);
             }
             else
             {
-                orthoSize = 1.0f;
+                orthoSize = mScreenWidth > mScreenHeight ? this.gameObject.transform.localScale.z : 1.0f;
             }
 
             m_Camera.orthographicSize = orthoSize;
@@ -411,11 +412,11 @@ public class TelletiaVideoBackground : MonoBehaviour
             //check if we should fit the width or the height of the plane to the screen
             if (ShouldFitWidth())
             {
-                this.gameObject.transform.localScale *= (topRight_local.x - bottomLeft_local.x) / 2.0f; //divide by 2 because the video mesh spans 2 units
+                this.gameObject.transform.localScale *= (topRight_local.x - bottomLeft_local.x) / 2.0f / (mScreenWidth > mScreenHeight ? 1.0f : this.gameObject.transform.localScale.z); //divide by 2 because the video mesh spans 2 units, times its Z scale across the screen in portrait
             }
             else
             {
-                this.gameObject.transform.localScale *= (topRight_local.y - bottomLeft_local.y) / 2.0f; //divide by 2 because the video mesh spans 2 units
+                this.gameObject.transform.localScale *= (topRight_local.y - bottomLeft_local.y) / 2.0f / (mScreenWidth > mScreenHeight ? this.gameObject.transform.localScale.z : 1.0f); //divide by 2 because the video mesh spans 2 units, times its Z scale up the screen in landscape
             }
         }
     }

@@ -23,9 +23,10 @@ public class InputTests : SceneTest
         Host.Step(12, 0.1f);
         Assert.True(Logged("Location service is started"));
         Assert.Equal(new Vector2(5f, 8f), ArtLocation.GetAccuracy());
-        // Seen from a point 0.001° south, the device is 111.2 m north (scene z) at its altitude.
-        Vector3 t = ArtLocation.GetTranslation(45.5 - 0.001, 2.25, true);
-        Assert.Equal(0f, t.x, 3); Assert.Equal(35f, t.y, 3); Assert.Equal(111.23f, t.z, 1);
+        // Seen from a point 0.001° south and east, the device is 111.2 m north (scene z) and 78 m
+        // west (scene -x) at its altitude.
+        Vector3 t = ArtLocation.GetTranslation(45.5 - 0.001, 2.25 + 0.001, true);
+        Assert.Equal(-77.96f, t.x, 1); Assert.Equal(35f, t.y, 3); Assert.Equal(111.23f, t.z, 1);
 
         ArtLocation.StopLocation();
         Assert.Equal(LocationServiceStatus.Stopped, Input.location.status);
@@ -37,6 +38,11 @@ public class InputTests : SceneTest
         Assert.Equal(700000f, map.x, 0); Assert.Equal(6600000f, map.y, 0);
         Vector2 back = ArtLocation.ConvertFromMAPpos(map.x, map.y, ArtLocation.coordSystem.Lamber93);
         Assert.Equal(46.5 * deg, back.x, 5); Assert.Equal(3 * deg, back.y, 5);
+        // 50.6292° N, 3.0573° E by the EPSG formulas, on GRS 80 and on Clarke 1880 IGN.
+        double lat = 50.6292 * deg, lon = 3.0573 * deg;
+        Near(new Vector2(704061.15f, 7059136.59f), ArtLocation.ConvertFromGPSpos(lat, lon, ArtLocation.coordSystem.Lamber93), 1f);
+        Near(new Vector2(651061.24f, 2626327.17f), ArtLocation.ConvertFromGPSpos(lat, lon, ArtLocation.coordSystem.Lambert_2_Etendu), 1f);
+        Near(new Vector2(651061.24f, 626327.17f), ArtLocation.ConvertFromGPSpos(lat, lon, ArtLocation.coordSystem.Lambert_Zone2), 1f);
     }
 
     [Fact] // J24

@@ -196,13 +196,13 @@ public class NavTests : SceneTest
         Camera cam = nav.GetComponent<Camera>();
         cam.nearClipPlane = 0.001f;
         Vector3 start = nav.transform.position;
-        // The finger moves (100, -100); at 1.5 times that, the ground under (350, 350) comes under it.
-        Vector3 grabbed = Ground(cam, P(350f, 350f));
+        // The finger moves (100, -100); at 1.5 times that, the ground under (350, 350) would come
+        // under it (7.97 m), but the drag is capped at 10 m/s over the 0.125 s frame.
+        Vector3 asked = Ground(cam, P(350f, 350f)) - Ground(cam, P(500f, 200f));
         Touch(P(400f, 300f), Began);
         Touch(P(500f, 200f), Moved);
-        Assert.True(Vector3.Distance(grabbed, Ground(cam, P(500f, 200f))) < 0.01f);
         Vector3 step = nav.transform.position - start;
-        Assert.Equal(0f, step.y, 4);
+        Near(asked.normalized * 1.25f, step);
         Near(Q(45f, 0f, 0f), nav.transform.rotation);
 
         Host.SetTouches(Host.Touch(0, P(500f, 200f), Ended)); Host.Step(3, F);
@@ -241,6 +241,16 @@ public class NavTests : SceneTest
         Touches(P(340f, 300f), P(540f, 300f), Ended);
         Host.Step(2, F);
         Near(Q(45f, -22.4f, 0f), nav.transform.rotation);
+
+        // 50° down, then 90° up: the look and its glide keep the pitch within 5..85°.
+        Touches(P(340f, 300f), P(540f, 300f), Began);
+        Touches(P(340f, 550f), P(540f, 550f), Moved);
+        Touches(P(340f, 550f), P(540f, 550f), Ended);
+        Host.Step(2, F);
+        Near(Q(85f, -22.4f, 0f), nav.transform.rotation);
+        Touches(P(340f, 550f), P(540f, 550f), Began);
+        Touches(P(340f, 100f), P(540f, 100f), Moved);
+        Near(Q(5f, -22.4f, 0f), nav.transform.rotation);
     }
 
     [Fact] // J31
@@ -431,8 +441,7 @@ public class NavTests : SceneTest
         fly.GoToDirection("1");
         Assert.True(Logged("Already moving!"));
         Host.Step(180, 0.1f);
-        Assert.Equal(10f, fly.transform.position.x, 3);
-        Assert.Equal(0f, fly.transform.position.z, 3);
+        Near(goal.position, fly.transform.position);
         Assert.True(Quaternion.Angle(goal.rotation, fly.transform.rotation) < 0.5f);
         Assert.Equal(0, goal.childCount);
     }

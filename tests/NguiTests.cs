@@ -339,10 +339,12 @@ public class NguiTests : SceneTest
         Host.Step(0.05f);
         Assert.Empty(rec.Got);
         go.SendMessage("OnPress", true);
-        Host.Step(3, 0.05f);
+        Host.Step(10, 0.03f); // once per interval: at 0.12 and 0.24
+        Host.Step(0.2f); // a long frame sends once and the repeats go on
+        Host.Step(4, 0.03f);
         go.SendMessage("OnPress", false);
-        Host.Step(2, 0.05f);
-        Assert.Equal(new[] { "Ping:held", "Ping:held", "Ping:held", "Ping:free", "Ping:free" }, rec.Got);
+        Host.Step(5, 0.03f); // the release set for one interval, then nothing
+        Assert.Equal("held held held held free free free", string.Join(" ", rec.Got).Replace("Ping:", ""));
     }
 
     [Fact] // J71

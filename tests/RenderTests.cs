@@ -151,8 +151,16 @@ public class RenderTests : SceneTest
         Assert.Equal(0f, go.renderer.sharedMaterial.GetTextureOffset("_BumpMap").y);
     }
 
+    // The viewport's lower-left and upper-right corners of the video mesh.
+    static Vector2[] Covered(Camera cam, TelletiaVideoBackground video)
+    {
+        Vector3[] v = video.GetComponent<MeshFilter>().mesh.vertices;
+        Vector3 a = cam.WorldToViewportPoint(video.transform.TransformPoint(v[0])), b = cam.WorldToViewportPoint(video.transform.TransformPoint(v[v.Length - 1]));
+        return new Vector2[] { Vector3.Min(a, b), Vector3.Max(a, b) };
+    }
+
     [Fact] // J30
-    public void WebcamManagerShowsTheFirstDeviceThenSwitchesToTheNext()
+    public void WebcamManagerShowsTheFirstDeviceThenSwitchesToTheNextAndTheVideoFillsTheScreen()
     {
         Host.AddWebCam("back", false, 1280, 720);
         Host.AddWebCam("front", true, 640, 480);
@@ -178,6 +186,23 @@ public class RenderTests : SceneTest
         Assert.Equal("front", tex.deviceName);
         Assert.Equal(480, tex.height);
         Assert.True(Logged("Starting webcam front"));
+
+        // The 1280x720 video on a 1280x800 screen fills its height, 1/18 cropped on each side;
+        // turned in portrait it fills the width; both with either camera kind.
+        Camera cam = Make<Camera>("camera");
+        var video = Make<MeshRenderer>("video", cam.transform).gameObject.AddComponent<TelletiaVideoBackground>();
+        video.renderer.sharedMaterial = Mat("Video");
+        video.m_Camera = cam;
+        foreach (bool orthographic in new[] { false, true })
+        {
+            cam.orthographic = orthographic;
+            Screen.orientation = ScreenOrientation.LandscapeLeft; Host.SetScreen(1280, 800); Host.Step(0.1f);
+            Vector2[] covered = Covered(cam, video);
+            Near(new Vector2(-1f / 18f, 0f), covered[0]); Near(new Vector2(19f / 18f, 1f), covered[1]);
+            Screen.orientation = ScreenOrientation.Portrait; Host.SetScreen(800, 1280); Host.Step(0.1f);
+            covered = Covered(cam, video);
+            Near(new Vector2(0f, -1f / 18f), covered[0]); Near(new Vector2(1f, 19f / 18f), covered[1]);
+        }
     }
 
     [Fact] // J54

@@ -25,8 +25,8 @@ public class StartTests : SceneTest
         Assert.Equal(NavManager.NavState.flightMode, scene.Nav.State);
         Assert.True(scene.ResetButton.activeSelf);
         scene.StartMode.SetArMode();
-        Assert.Equal(NavManager.NavState.gpsMode, scene.Nav.State);
-        Assert.True(scene.Gps.enabled);
+        Assert.Equal(NavManager.NavState.arMode, scene.Nav.State);
+        Assert.False(scene.ResetButton.activeSelf);
     }
 
     [Fact] // J02
