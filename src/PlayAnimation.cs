@@ -69,9 +69,9 @@ public class PlayAnimation : MonoBehaviour
     {
         if (playing)
         {
-            // A ClampForever clip never stops playing, so it counts as done once its time passes 1
-            // second; for other modes the end of play is the signal.
-            bool finished = target[animationName].wrapMode == WrapMode.ClampForever && target[animationName].time > 1 ||
+            // A ClampForever clip never stops playing, so it counts as done once it reaches its end
+            // (normalized time 1); for other modes the end of play is the signal.
+            bool finished = target[animationName].wrapMode == WrapMode.ClampForever && target[animationName].normalizedTime >= 1 ||
                             target.IsPlaying(animationName) == false;
 
             if (finished)

@@ -71,11 +71,11 @@ public class PlayAudios : MonoBehaviour {
 	
 	IEnumerator PlayAllAudioCoroutine(){
 	
-		// Clips are only assigned and waited on, never started here, so each wait is the clip's
-		// length.
+		// Each clip is started in turn and waited on for its length.
 		foreach(AudioClip clip in sources)
 		{
 			this.audio.clip = clip;
+			this.audio.Play();
 			yield return new WaitForSeconds(this.audio.clip.length);
 		}
 		if(sendMsgWhenDone)

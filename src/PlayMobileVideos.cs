@@ -35,12 +35,13 @@ public class PlayMobileVideos : MonoBehaviour {
 	
 	public void PlayVideoById(int id)
 	{
-		// A valid id returns with no effect; only invalid ids are logged.
+		// Invalid ids are only logged; a valid id plays as PlayCustomVideo does.
 		if(id >= m_videoListe.Length || id < 0)
 		{
 			Debug.Log("Video Id does not exist");
 			return;
 		}
+		PlayCustomVideo(m_videoListe[id]);
 	}
 
 	public void PlayCustomVideo(string str)

@@ -37,10 +37,9 @@ public class PlayTween : MonoBehaviour {
     }
 
     /// <summary>
-    /// This name is not a Unity message, so Unity does not call it on enable; m_startOnEnable only
-    /// acts through a direct call.
+    /// Plays the tweens each time the component is enabled, when m_startOnEnable is set.
     /// </summary>
-    void Enable()
+    void OnEnable()
     {
         if (m_startOnEnable)
         {

@@ -99,8 +99,8 @@ public class TelletiaUiManager : MonoBehaviour {
 		
 		// Scales the point around the screen anchor pivot, matching setUiMatrix.
 		return (Vector2)(
-			Matrix4x4.TRS(getPivotPoint(uiAnchor),Quaternion.identity,Vector3.one)*
-			Matrix4x4.TRS(-getPivotPoint(uiAnchor),Quaternion.identity,screenScaling))
+			Matrix4x4.TRS(getPivotPoint(uiAnchor),Quaternion.identity,screenScaling)*
+			Matrix4x4.TRS(-getPivotPoint(uiAnchor),Quaternion.identity,Vector3.one))
 			.MultiplyPoint3x4(_point);
 	}
 	

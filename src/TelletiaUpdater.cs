@@ -42,7 +42,7 @@ public class TelletiaUpdater : MonoBehaviour {
 		}
 		
 		string url = updateUrl + "?" + UnityEngine.Random.Range(0, int.MaxValue );
-		WWW www = new WWW(updateUrl);
+		WWW www = new WWW(url);
 		yield return www;
 		
 		if (!string.IsNullOrEmpty(www.error)) {

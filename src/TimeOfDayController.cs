@@ -106,18 +106,16 @@ public class TimeOfDayController : MonoBehaviour {
 			{
 				materialName = rend.materials[i].name.Split(new string[]{" (Instance)"}, StringSplitOptions.None)[0];
 				// Hashtable gives null for a missing key, and a night material that failed to load
-				// is stored as null; either way that slot is skipped.
+				// is stored as null; either way that slot keeps its material.
 				target = (Material)p_target[materialName];
 				if(target == null)
-					continue;
+					target = rend.materials[i];
 
 				Debug.Log("change material : " + materialName);
 				Debug.Log(" to : " + target.name);
 				newMaterials.Add(target);
 			}
 
-			// Skipped slots are left out of the new array, so a renderer can end up with fewer
-			// materials.
 			if(newMaterials.Count > 0)
 				rend.materials = newMaterials.ToArray();
 		}

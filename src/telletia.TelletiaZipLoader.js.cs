@@ -159,6 +159,7 @@ public class TelletiaZipBehaviour : MonoBehaviour {
 				Debug.Log("found file in zip : "+entry.FileName+" modification time is :"+entry.ModifiedTime+" File size : "+entry.UncompressedSize);
 				string tmpfile = Path.Combine(uncompressDirlink, entry.FileName);
 				FileInfo fi = new FileInfo(tmpfile);
+				DateTime modifiedTime = entry.Timestamp == ZipEntryTimestamp.DOS ? entry.LastModified.ToUniversalTime() : entry.ModifiedTime;
 				bool extractFile = true;
 				if(fi.Exists && checkExistingFile){
 					Debug.Log ("File Existe, checking file");
@@ -169,7 +170,7 @@ public class TelletiaZipBehaviour : MonoBehaviour {
 					}
 					
 	                 
-	                if (entry.ModifiedTime > fi.LastWriteTimeUtc) {
+	                if (modifiedTime > fi.LastWriteTimeUtc) {
 	                    Debug.Log("time not match :"+fi.LastWriteTimeUtc+" / "+entry.ModifiedTime);
 	                    extractFile = true;
 	                }
@@ -184,7 +185,7 @@ public class TelletiaZipBehaviour : MonoBehaviour {
 	                fs.Close ();
 	                try {
 	                    fi.CreationTimeUtc = entry.CreationTime;
-	                    fi.LastWriteTimeUtc = entry.ModifiedTime;
+	                    fi.LastWriteTimeUtc = modifiedTime;
 	                } catch (System.Exception e) {
 	                    Debug.Log ("Error: "+e.Message);
 	                }

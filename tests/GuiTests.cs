@@ -42,6 +42,7 @@ public class GuiTests : SceneTest
         Host.Step(0.1f);
         // 1080 / 640 = 1.6875 on both axes, around the lower right corner of the screen.
         Near(new Rect(1565.625f, 894.375f, 337.5f, 168.75f), Drawn(picture, "Texture").Rect);
+        Near(Drawn(picture, "Texture").Rect, manager.mapToNativeCoord(new Rect(1710, 970, 200, 100)));
         Host.Click(1600, 100);
         Host.Step(0.1f);
         Host.Click(1550, 100);

@@ -17,7 +17,7 @@ public class MediaTests : SceneTest
         videos.autoPlay = true; videos.delay = 0.5f; videos.sendMsgWhenDone = true;
         videos.message = Msg(rec, "Ping", "done");
         videos.m_videoListe = new[] { "intro.mp4", "visit.mp4" };
-        videos.controlMode = FullScreenMovieControlMode.CancelOnInput;
+        videos.controlMode = FullScreenMovieControlMode.CancelOnInput; videos.backgroundColor = Color.blue;
         go.SetActive(true);
         Host.Step(2, 0.25f);
         Assert.Empty(Host.Movies);
@@ -26,6 +26,11 @@ public class MediaTests : SceneTest
         Assert.All(Host.Movies, m => Assert.Equal(FullScreenMovieControlMode.CancelOnInput, m.controlMode));
         Assert.Equal(FullScreenMovieScalingMode.AspectFit, Host.Movies[0].scalingMode);
         Assert.Equal(new[] { "Ping:done" }, rec.Got);
+        videos.PlayVideoById(1);
+        videos.PlayVideoById(2);
+        Assert.Equal(3, Host.Movies.Count);
+        Assert.Equal(("visit.mp4", Color.blue, FullScreenMovieControlMode.CancelOnInput), (Host.Movies[2].path, Host.Movies[2].bgColor, Host.Movies[2].controlMode));
+        Assert.Equal(new[] { "Ping:done", "Ping:done" }, rec.Got);
     }
 
     [Fact] // J43
@@ -54,6 +59,16 @@ public class MediaTests : SceneTest
         Assert.True(audios.Stop(true));
         Assert.False(audios.Stop(true));
         Assert.Equal(new[] { "Ping:end", "Ping:end" }, rec.Got);
+
+        audios.sources = new[] { guide, music };
+        audios.PlayAllVideo();
+        Assert.True(audios.IsPlaying());
+        Host.Step(8, 0.25f);
+        Assert.Same(music, audios.audio.clip);
+        Assert.True(audios.IsPlaying());
+        Host.Step(16, 0.25f);
+        Assert.False(audios.IsPlaying());
+        Assert.Equal(3, rec.Got.Count);
     }
 
     [Fact] // J51
@@ -112,6 +127,15 @@ public class MediaTests : SceneTest
         Host.Step(0.25f);
         Assert.Equal(new[] { "Ping:opened" }, rec.Got);
         Assert.False(play.IsPlaying());
+
+        door.AddClip(Host.MakeAnimationClip("hold", 3f, WrapMode.ClampForever), "hold");
+        var hold = Make<PlayAnimation>("hold");
+        hold.target = door; hold.animationName = "hold";
+        hold.sendMessageOnFinish = true; hold.messages = new[] { Msg(rec, "Ping", "held") };
+        Host.Step(13, 0.25f);
+        Assert.Single(rec.Got);
+        Host.Step(0.25f);
+        Assert.Equal("Ping:held", rec.Got[1]);
     }
 
     [Fact] // J52

@@ -112,9 +112,8 @@ public class NguiTests : SceneTest
         var play = go.AddComponent<PlayTween>();
         play.m_tweensWidth = new[] { tw }; play.m_fromWidth = 100; play.m_toWidth = 300; play.m_tweenWidthDuration = 1f;
         play.m_tweensAlpha = new[] { ta }; play.m_fromAlpha = 0; play.m_toAlpha = 1;
-        play.m_tweenAlphaDurationFoward = 0.5f; play.m_tweenAlphaDurationReverse = 0.25f;
+        play.m_tweenAlphaDurationFoward = 0.5f; play.m_tweenAlphaDurationReverse = 0.25f; play.m_startOnEnable = true;
         go.SetActive(true);
-        play.PlayTweens();
         Host.Step(0.25f);
         Assert.Equal(150, wide.width); Near(0.5f, fade.alpha);
         Host.Step(3, 0.25f);
