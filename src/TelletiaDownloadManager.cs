@@ -87,11 +87,15 @@ public class TelletiaDownloadManager : MonoBehaviour {
 	
 	/// <summary>
 	/// Trims the cache to maxItemNumber and saves the list, so the cache data file reflects the
-	/// last state when the component is turned off.
+	/// last state when the component is turned off; not before LoadData has read the saved list,
+	/// which an empty one would overwrite.
 	/// </summary>
 	public void OnDisable() {
 	    this.globalProgress = 0;
 	    this.currentItemList.Clear();
+	    if ( ! isInit ) {
+	        return;
+	    }
 	    this.CleanUpCache();
 	    WriteData();
 	}
@@ -455,8 +459,11 @@ public class TelletiaDownloadManager : MonoBehaviour {
 		globalProgress = 0;
   	
     	currentItemList.ForEach(  (obj) => globalProgress += obj.www == null ? 0f : obj.www.progress );
-    	// Average of the per-item progress; items whose request has not started count as zero.
-    	globalProgress /= currentItemList.Count;
+    	// Average of the per-item progress; items whose request has not started count as zero, and
+    	// an empty list (its only items failed) gives zero.
+    	if ( currentItemList.Count != 0 ) {
+    		globalProgress /= currentItemList.Count;
+    	}
     	
     	// cleanup item when finish; We wait same frame to be sure all that i can read file
     	if ( globalProgress > 0.99f ) {

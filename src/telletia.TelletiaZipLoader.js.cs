@@ -111,7 +111,8 @@ public class TelletiaZipBehaviour : MonoBehaviour {
 					fsFile.Close ();
 					fs_zip = new FileStream(fi.FullName, System.IO.FileMode.Open, System.IO.FileAccess.Read);
 				}
-				
+				apkFile.Dispose();
+				fs_apk.Close();
 				
 			}else{
 				fs_zip = new FileStream(link, System.IO.FileMode.Open, System.IO.FileAccess.Read);
@@ -241,44 +242,56 @@ public class TelletiaZipBehaviour : MonoBehaviour {
 	
 	IEnumerator DownloadFileCoroutine(Uri url){
 		Debug.Log("Starting DownloadFileCoroutine : "+url.AbsolutePath);
-		loadingUi.loadingBarType = LoadingGui.LoadingGuiType.Normal;
-		loadingUi.LoadingPercent=0;
-		loadingUi.enabled=true;
+		if(loadingUi!=null){
+			loadingUi.loadingBarType = LoadingGui.LoadingGuiType.Normal;
+			loadingUi.LoadingPercent=0;
+			loadingUi.enabled=true;
+		}
 		
 		yield return new WaitForEndOfFrame();
 		
 		bool dlFailed=false, dlDone=false;
+		Exception dlError=null;
 		FileInfo fi = new FileInfo(Application.persistentDataPath+"/data.zip");
 		fi.Directory.Create();
 		WebClient wClient = new WebClient();
+		// Runs on a worker thread: it only keeps the result, and the coroutine shows the error window.
 		wClient.DownloadFileCompleted += new AsyncCompletedEventHandler(delegate(object sender, AsyncCompletedEventArgs e) {
     		if(e.Error!=null){
     			dlFailed = true;
-    			Debug.Log(e.Error.ToString());
-    			MyGuiWindowManager.instance.removeWindow(123);
-    			MyGuiWindowManager.instance.createMessageWindow(123, windowSize, windowTilte.text, windowErrorMsg.text+"\n\n"+e.Error.ToString(), MyGuiWindowManager.WindowType.okBtn);
+    			dlError = e.Error;
     		}
     		dlDone = true;
         });
         wClient.DownloadProgressChanged+= new DownloadProgressChangedEventHandler(delegate(object sender, DownloadProgressChangedEventArgs e) {
-        	loadingUi.LoadingPercent = ((float)e.ProgressPercentage/100f);
+        	if(loadingUi!=null){
+        		loadingUi.LoadingPercent = ((float)e.ProgressPercentage/100f);
+        	}
         });
 		wClient.DownloadFileAsync(url, fi.FullName);
 		while(!dlDone){
 			yield return new WaitForEndOfFrame();
 		}
-		loadingUi.enabled=false;
+		if(loadingUi!=null){
+			loadingUi.enabled=false;
+		}
 		if(!dlFailed){
 			fs_zip = new FileStream(fi.FullName, System.IO.FileMode.Open, System.IO.FileAccess.Read);
+		}else{
+			Debug.Log(dlError.ToString());
+			MyGuiWindowManager.instance.removeWindow(123);
+			MyGuiWindowManager.instance.createMessageWindow(123, windowSize, windowTilte.text, windowErrorMsg.text+"\n\n"+dlError.ToString(), MyGuiWindowManager.WindowType.okBtn);
 		}
 		Debug.Log("End DownloadFileCoroutine : ");
 	}
 	
 	IEnumerator DownloadFileCoroutineWithWWW(Uri url){
 		Debug.Log("Starting DownloadFileCoroutineWithWWW : "+url.AbsolutePath);
-		loadingUi.loadingBarType = LoadingGui.LoadingGuiType.Normal;
-		loadingUi.LoadingPercent=0;
-		loadingUi.enabled=true;
+		if(loadingUi!=null){
+			loadingUi.loadingBarType = LoadingGui.LoadingGuiType.Normal;
+			loadingUi.LoadingPercent=0;
+			loadingUi.enabled=true;
+		}
 		
 		yield return new WaitForEndOfFrame();
 		WWW www;
@@ -286,14 +299,16 @@ public class TelletiaZipBehaviour : MonoBehaviour {
 		if(dlManager==null){
 			www = new WWW(url.AbsoluteUri);
 			while(!www.isDone){
-				loadingUi.LoadingPercent = www.progress;
+				if(loadingUi!=null){
+					loadingUi.LoadingPercent = www.progress;
+				}
 				yield return new WaitForEndOfFrame();
 			}
 		}else{
 			
 			TelletiaDownLoadItem iDl = dlManager.download(url.AbsoluteUri);
 			while(!iDl.isFinish){
-				if(iDl.www!=null){
+				if(iDl.www!=null && loadingUi!=null){
 					loadingUi.LoadingPercent = iDl.www.progress;
 				}
 				yield return new WaitForEndOfFrame();
@@ -303,7 +318,9 @@ public class TelletiaZipBehaviour : MonoBehaviour {
 		
 		Debug.Log("Dl Done");
 		yield return new WaitForEndOfFrame();
-		loadingUi.enabled=false;
+		if(loadingUi!=null){
+			loadingUi.enabled=false;
+		}
 		
 		if(string.IsNullOrEmpty(www.error)){
 			
@@ -349,9 +366,10 @@ public class TelletiaZipBehaviour : MonoBehaviour {
 		if(apkFile.ContainsEntry(links[1])){
 			Debug.Log("found file in apk : "+apkFile[links[1]].FileName+" modification time is :"+apkFile[links[1]].ModifiedTime+" File size : "+apkFile[links[1]].UncompressedSize);
 			apkFile[links[1]].Extract(stream);
-			apkFile.Dispose();
-			stream.Close();
 		}
+		apkFile.Dispose();
+		stream.Close();
+		fs_apk.Close();
 	}
 	
 	public static void ExtractAndroidStreamingAssetFolder(string folderName, string outputDirectory){
@@ -399,6 +417,8 @@ public class TelletiaZipBehaviour : MonoBehaviour {
 				fs.Close();
 			}
 		}
+		apkFile.Dispose();
+		fs_apk.Close();
 	}
 	
 }

@@ -182,6 +182,10 @@ public class MediaTests : SceneTest
         Assert.False(File.Exists(Path.Combine(dir, "orphan")));
         Host.Step(0.02f);
         Assert.Equal(1f, manager.GlobalProgress);
+        item = manager.download("http://127.0.0.1:1/data/none.txt");
+        StepUntil(() => item.isFinish);
+        Host.Step(0.02f);
+        Assert.Equal(0f, manager.GlobalProgress);
     }
 
     [Fact] // J72

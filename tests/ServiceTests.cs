@@ -151,6 +151,15 @@ public class ServiceTests : SceneTest
         Assert.False(File.Exists(Persistent("data.zip")));
         Assert.False(zip.loadingUi.enabled);
         Assert.Equal(1f, zip.loadingUi.LoadingPercent);
+        zip.loadingUi = null;
+        foreach (bool www in new[] { false, true })
+        {
+            zip.gameObject.SetActive(false);
+            zip.useWwwDlForWeb = www; zip.uncompressToFolder = "bare" + www;
+            zip.gameObject.SetActive(true);
+            StepUntil(() => rec.Got.Count == (www ? 3 : 2));
+            Assert.Equal("beta", File.ReadAllText(Persistent("bare" + www + "/b.txt")));
+        }
     }
 
     [Fact] // J63
