@@ -166,8 +166,8 @@ public static class ArtGyroscope
         Vector3 l_HeadingHorizontal = l_Heading - Vector3.Dot(l_Gravity, l_Heading) * l_Gravity;
 
         // Falls back to the uncorrected gyro rotation when gravity is near zero or the heading is
-        // too close to vertical, since LookRotation would be degenerate there.
-        if (l_Gravity.sqrMagnitude > 0.1f && Vector3.Distance(l_HeadingHorizontal, -l_Gravity) > 0.01f)
+        // zero or too close to vertical, since LookRotation would be degenerate there.
+        if (l_Gravity.sqrMagnitude > 0.1f && l_HeadingHorizontal.magnitude > 0.01f * l_Heading.magnitude)
         {
             return Quaternion.Euler(180.0f, 180.0f, 0.0f)* Quaternion.Inverse(Quaternion.LookRotation(l_HeadingHorizontal, -l_Gravity)) * Quaternion.Euler(0.0f, 0.0f, 180.0f);
         }

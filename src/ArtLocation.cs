@@ -247,14 +247,14 @@ public class ArtLocation : MonoBehaviour
     }
 
     //***** Return the timestamp of the last coordinate update
-    public static float GetTimestamp()
+    public static double GetTimestamp()
     {
         if (ms_LocationStatus != Location_Status.STARTED)
         {
             Logging.PrintLog(Logging.Type_Log.ERROR, "ArtLocation", "cannot get timestamp until service is started")(Logging.Msg);
             return 0.0f;
         }
-        return (float)Input.location.lastData.timestamp;
+        return Input.location.lastData.timestamp;
     }
 
     /*

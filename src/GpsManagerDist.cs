@@ -246,6 +246,8 @@ public class GpsManagerDist : TelletiaManagerTemplate<GpsManagerDist>
 	**/
 	public void StartGPS( )
 	{
+        // Set at once, so Update starts no other attempt while this one runs.
+        m_b_GPSStarted = true;
         StartCoroutine(StartGPSCoroutine(OnGPSStarted));
 	}
     #region GpsRegion
@@ -289,6 +291,8 @@ public class GpsManagerDist : TelletiaManagerTemplate<GpsManagerDist>
     		)
         {
     		m_windowsController.AddWindow( m_messageDisabledGps );
+            // A later EnableGPSPositionning tries once more.
+            m_b_GPSStarted = m_b_GPSShouldBeUsed = false;
             print("User denied access to device location");
         }
         else

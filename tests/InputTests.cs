@@ -79,6 +79,8 @@ public class InputTests : SceneTest
         Near(Vector3.forward, r * Vector3.up);
 
         ArtCompass.StopCompass();
+        // With no compass vector the correction keeps the gyroscope's rotation.
+        Near(Vector3.down, ArtGyroscope.GetRotation(ArtGyroscope.Gyroscope_Correction.RAW_MAGNETOMETER) * Vector3.forward);
         ArtGyroscope.StopGyroscope();
         Assert.Equal(ArtCompass.Compass_Status.STOPPED, ArtCompass.GetStatus());
         Assert.Equal(LocationServiceStatus.Stopped, Input.location.status);

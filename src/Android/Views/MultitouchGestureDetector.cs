@@ -81,9 +81,9 @@ namespace Android.Views
                     for (int i = 0; i < i_NumTouchPoints; ++i)
                     {
                         Touch l_Touch = p_a_Touches[i];
-                        // Only Moved touches contribute. Began or Stationary touches give a zero
-                        // delta.
-                        a_DeltaPos[i] = l_Touch.phase == TouchPhase.Moved ? l_Touch.position - m_a_LastTouchPos[i] : Vector2.zero;
+                        // Only Moved touches with a stored position contribute. Began or Stationary
+                        // touches, and ones with none stored yet, give a zero delta.
+                        a_DeltaPos[i] = l_Touch.phase == TouchPhase.Moved && m_a_LastTouchPos != null && i < m_a_LastTouchPos.Length ? l_Touch.position - m_a_LastTouchPos[i] : Vector2.zero;
                     }
                     // Update last frame's touch position/Mouse state //
                     m_a_LastTouchPos = Array.ConvertAll(p_a_Touches, e => e.position);

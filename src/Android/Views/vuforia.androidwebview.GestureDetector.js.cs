@@ -149,7 +149,7 @@ namespace Android.Views
 					m_GestureListener.OnShowPress(ev);
 
 					if(m_b_IsDoubleTap)
-						b_Handled = b_Handled || m_DoubleTapListener.OnDoubleTapEvent(ev);
+						b_Handled |= m_DoubleTapListener.OnDoubleTapEvent(ev);
 
 					break;
 				}
@@ -162,7 +162,7 @@ namespace Android.Views
 						b_Handled = b_Handled || m_GestureListener.OnScroll(m_DownEv, ev, v2_Distance);
 
 						if(m_b_IsDoubleTap)
-							b_Handled = b_Handled || m_DoubleTapListener.OnDoubleTapEvent(ev);
+							b_Handled |= m_DoubleTapListener.OnDoubleTapEvent(ev);
 					}
 
 					break;
@@ -173,20 +173,20 @@ namespace Android.Views
 					if(m_DownEv != null)
 					{
 						if(m_b_IsDoubleTap)
-							b_Handled = b_Handled || m_DoubleTapListener.OnDoubleTapEvent(ev);
+							b_Handled |= m_DoubleTapListener.OnDoubleTapEvent(ev);
 
 						if(m_b_IsDoubleTap)
-							b_Handled = b_Handled || m_DoubleTapListener.OnDoubleTap(ev);
+							b_Handled |= m_DoubleTapListener.OnDoubleTap(ev);
 
-						b_Handled = b_Handled || m_GestureListener.OnSingleTapUp(ev);
+						b_Handled |= m_GestureListener.OnSingleTapUp(ev);
 
 						// Check fling velocity
 						Vector2 v2_Movement = ev.mousePosition - m_DownEv.mousePosition;
 						float f_DeltaTime = Time.time - m_f_DownTime;
 						Vector2 velocity = v2_Movement / f_DeltaTime;
-						if(velocity.magnitude > s_f_MIN_FLING_VELOCITY)
+						if(f_DeltaTime > 0.0f && velocity.magnitude > s_f_MIN_FLING_VELOCITY)
 						{
-							b_Handled = b_Handled || m_GestureListener.OnFling(
+							b_Handled |= m_GestureListener.OnFling(
 								m_DownEv, ev, v2_Movement / f_DeltaTime);
 						}
 						
