@@ -24,7 +24,7 @@ public static class ArtAccelerometer
 			return;
 		}
 
-		Logging.PrintLog(Logging.Type_Log.ERROR, "ArtAccelerometer", "Successful start of accelerometer (always running by default)")(Logging.Msg);
+		Logging.PrintLog(Logging.Type_Log.NOTICE, "ArtAccelerometer", "Successful start of accelerometer (always running by default)")(Logging.Msg);
 	}
 	
 	//---
@@ -39,7 +39,7 @@ public static class ArtAccelerometer
 			return;
 		}
 
-		Logging.PrintLog(Logging.Type_Log.ERROR, "ArtAccelerometer", "Successful stop of accelerometer (always running by default)")(Logging.Msg);
+		Logging.PrintLog(Logging.Type_Log.NOTICE, "ArtAccelerometer", "Successful stop of accelerometer (always running by default)")(Logging.Msg);
 	}
 	
 	//---

@@ -277,8 +277,7 @@ public class CustomGpsBehaviour : MonoBehaviour
 
     void UpdateCustomHauteur()
     {
-        // Height uses maxPositionSpeed, and maxHauteurSpeed is not read here.
-        float verticalAxis = m_gpsPosController.Axis.y * maxPositionSpeed * Time.deltaTime;
+        float verticalAxis = m_gpsPosController.Axis.y * maxHauteurSpeed * Time.deltaTime;
 
         Debug.Log("UpdateCustomHauteur : Axis.y : " + m_gpsPosController.Axis.y);
 

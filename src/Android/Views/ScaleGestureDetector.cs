@@ -269,10 +269,10 @@ namespace Android.Views
                 yDevSum += Mathf.Abs(y);
 
             }
-            // The halving and the doubling at the next step cancel, so the span is the mean
-            // absolute deviation. Example: touches at x=100 and x=300 give a span x of 100.
-            var xDev = xDevSum / 2f / count;
-            var yDev = yDevSum / 2f / count;
+            // The span is twice the mean absolute deviation. Example: touches at x=100 and x=300
+            // give a span x of 200.
+            var xDev = xDevSum / count;
+            var yDev = yDevSum / count;
 
             m_CurrSpan = 2 * new Vector2(xDev, yDev);
 
