@@ -96,10 +96,15 @@ public class ImageGalleryItem : MonoBehaviour {
 			StartCoroutine(ResizeCoroutine(texture,resizePercent,onResizeDone));
 			yield break;
 		}
-        newItemTexture.width = newItemTexture.mainTexture.width;
-        newItemTexture.height = newItemTexture.mainTexture.height;
+		// A missing file leaves no picture to size the widget to; loading still ends.
+		if(newItemTexture.mainTexture != null)
+		{
+			newItemTexture.width = newItemTexture.mainTexture.width;
+			newItemTexture.height = newItemTexture.mainTexture.height;
+		}
         hasFinished = true;
-        Array.Clear(textureDataByte, 0, textureDataByte.Length);
+		if(textureDataByte != null)
+			Array.Clear(textureDataByte, 0, textureDataByte.Length);
 
 		if (wheel != null)
 			wheel.gameObject.SetActive(false);
@@ -191,7 +196,8 @@ public class ImageGalleryItem : MonoBehaviour {
         newItemTexture.width = newItemTexture.mainTexture.width;
         newItemTexture.height = newItemTexture.mainTexture.height;
         hasFinished = true;
-        Array.Clear(textureDataByte, 0, textureDataByte.Length);
+		if(textureDataByte != null)
+			Array.Clear(textureDataByte, 0, textureDataByte.Length);
 		this.gameObject.GetComponentInChildren<RotateObject>().gameObject.SetActive(false);
   }
 

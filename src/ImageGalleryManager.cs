@@ -136,11 +136,13 @@ public class ImageGalleryManager : MonoBehaviour {
         else
         {
             imageGallery.gameObject.SetActive(true);
-            // Needs at least one .jpg in the folder; with an empty folder GetChild(0) has no child
-            // to return.
-            loadCurrentImage(imageGallery.GetChild(0).GetComponent<ImageGalleryItem>());
-            scrollingByCode = true;
-            imageGallery.GetComponent<UICenterOnChild>().CenterOn(imageGallery.GetChild(0));
+            // A folder with no .jpg has no first picture to load and centre on.
+            if (imagesList.Count > 0)
+            {
+                loadCurrentImage(imageGallery.GetChild(0).GetComponent<ImageGalleryItem>());
+                scrollingByCode = true;
+                imageGallery.GetComponent<UICenterOnChild>().CenterOn(imageGallery.GetChild(0));
+            }
             if (scrollbar != null)
             {
                 scrollbar.gameObject.SetActive(false);
@@ -155,10 +157,10 @@ public class ImageGalleryManager : MonoBehaviour {
         Debug.Log("Loading folder :" + imagesDataPath);
         List<string> filenamesList = new List<string>();
         // Both patterns are added so upper-case extensions are found where file names are
-        // case-sensitive. Where they are not, the same file can be listed twice.
+        // case-sensitive. Where they are not, both find the same files, listed once.
         filenamesList.AddRange(Directory.GetFiles(imagesDataPath, "*.jpg"));
         filenamesList.AddRange(Directory.GetFiles(imagesDataPath, "*.JPG"));
-        return filenamesList;
+        return filenamesList.Distinct().ToList();
     }
 
     public IEnumerator clearGalleryImage(UIGrid gridToClean)

@@ -227,6 +227,9 @@ public class MapModeController : MonoBehaviour {
     {
         //Sécurité : on attend que le panel aie bien fini de repositionner son scrollbar avant de trigger l'algo
         yield return new WaitForSeconds(0.1f);
+        // A ShowList made during the wait started a second build; the first one has built the menu.
+        if (m_isIntanciated)
+            yield break;
         GameObject l_instanciatedPrefab = null;
         UIWidget l_widget;
         UITexture l_texture;
@@ -248,9 +251,7 @@ public class MapModeController : MonoBehaviour {
         //remise à l'état initial (déja instancié) de grids, boutons, textures, etc
         foreach (GameObject l_go in m_instanciatedObjects)
         {
-            // Icon textures are assigned from MediaData; destroying them here frees the assets
-            // shared with m_listeMedias.
-            Destroy(l_go.GetComponent<UITexture>().mainTexture);
+            // The icon textures belong to m_listeMedias, so only the objects go.
             Destroy(l_go);
         }
         //initialisation du nombre de médias à l'écran
@@ -308,11 +309,11 @@ public class MapModeController : MonoBehaviour {
                 l_currentGridIndex++;
                 
                 m_instanciatedObjects.Add(l_instanciatedPrefab);
-                // A title at an odd position sets the shift to 1, so the next media starts a fresh
-                // pair.
+                // A title at an odd position adds one to the shift, as in the row count, so the next
+                // media starts a fresh pair.
                 if (m_listeMedias[l_currentCaseIndex].m_mediaType == MediaType.TITLE && (l_currentCaseIndex + l_decallage) % 2 == 1 && l_currentCaseIndex < m_listeMedias.Length - 1)
                 {
-                    l_decallage = 1;
+                    l_decallage += 1;
                 }
             }
             //si on en position impaire, et qu'on est au dernier cas
