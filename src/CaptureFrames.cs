@@ -154,10 +154,11 @@ public class CaptureFrames : MonoBehaviour {
 			return;
 
 		// Speed 0 holds the clip still at the chosen time, so each frame shows a set pose rather
-		// than playing on.
+		// than playing on; Sample applies that pose now, before the camera renders.
 		animation[animationName].time = m_currentFrame;
 		animation[animationName].speed = 0;
 		animation.Play(animationName);
+		animation.Sample();
 		useCamera.targetTexture = m_renderTexture;
 		// ReadPixels reads from the active render texture, so this must be set before rendering
 		// and reading.
@@ -204,7 +205,9 @@ public class CaptureFrames : MonoBehaviour {
 	public void StopRecord()
 	{
 		m_start = false;
-		// Expects Init to have run; otherwise m_cameras is null.
+		// Nothing to restore or free before Init has run.
+		if(!m_isInit)
+			return;
 		for(int i=0; i< m_cameras.Length; i++)
 		{
 			m_cameras[i].gameObject.SetActive(m_oldCameraState[i]);
@@ -219,9 +222,9 @@ public class CaptureFrames : MonoBehaviour {
 	}
 
 	/// <summary>
-	/// Not Unity's OnDestroy, so the engine never calls it on its own.
+	/// Frees the textures when the object is destroyed, even during a recording.
 	/// </summary>
-	void Destroy()
+	void OnDestroy()
 	{
 		GameObject.Destroy(m_renderTexture);
 		GameObject.Destroy(m_screenshot);

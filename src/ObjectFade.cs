@@ -37,7 +37,7 @@ public class ObjectFade: MonoBehaviour
         Renderer[] rends = GetComponentsInChildren<Renderer>() ;
 
 		// Renderers listed in m_disableRenderer are handled with the children's, so a renderer in
-		// both lists appears twice; the dictionary Add below then throws on the duplicate key.
+		// both lists appears twice; the dictionaries below take it once.
 		rendererComponents = new Renderer[rends.Length + m_disableRenderer.Length] ;
 		
 		rends.CopyTo(rendererComponents, 0) ;
@@ -57,6 +57,8 @@ public class ObjectFade: MonoBehaviour
 	        //   3) An array of the new materials that we will customize for purposes of fading in and out
 	        foreach (Renderer r in rendererComponents)
 	        {
+	            if (originalMaterialDictionary.ContainsKey(r))
+	                continue;
 	            // Make a copy of the original material array (to be placed in a dictionary)
 	            Material[] origMaterials = r.materials;      // Note that accessing materials in edit mode creates an instance (which does not get cleaned up properly 
 	                                                          // in edit mode) We should not be getting materials in edit mode

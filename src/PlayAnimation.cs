@@ -70,8 +70,9 @@ public class PlayAnimation : MonoBehaviour
         if (playing)
         {
             // A ClampForever clip never stops playing, so it counts as done once it reaches its end
-            // (normalized time 1); for other modes the end of play is the signal.
-            bool finished = target[animationName].wrapMode == WrapMode.ClampForever && target[animationName].normalizedTime >= 1 ||
+            // (normalized time 1), or its start when played in reverse; for other modes the end of
+            // play is the signal.
+            bool finished = target[animationName].wrapMode == WrapMode.ClampForever && (animSpeed < 0 ? target[animationName].normalizedTime <= 0 : target[animationName].normalizedTime >= 1) ||
                             target.IsPlaying(animationName) == false;
 
             if (finished)

@@ -105,7 +105,9 @@ public class PlayAudios : MonoBehaviour {
 		}
 		this.audio.Stop();
 		this.audio.clip = null;
-		// The message goes only when a clip was playing and the caller asks for it.
+		// A stopped clip sends no finish message later; the message goes now only when a clip was
+		// playing and the caller asks for it.
+		CancelInvoke("SendFinishMessage");
 		if(sendMsgWhenDone && sendMsgIfRequired)
 		{
 			message.Send();

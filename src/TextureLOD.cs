@@ -26,14 +26,14 @@ public class TextureLOD : MonoBehaviour
 	{
 		thisTransform = transform;
 		// Camera.main can be null here; Update tries again each frame.
-		if (mainCameraPos == null) mainCameraPos = Camera.main.transform;
+		if (mainCameraPos == null && Camera.main != null) mainCameraPos = Camera.main.transform;
 	}
 	
 	void Update () 
 	{
 		if (mainCameraPos == null)
 		{
-			mainCameraPos = Camera.main.transform;
+			if (Camera.main != null) mainCameraPos = Camera.main.transform;
 		}
 		else
 		{

@@ -47,8 +47,8 @@ public class ToogleColor : MonoBehaviour
 		foreach( GameObject go in tweenTargets )
 		{
 			UIWidget widget = go.GetComponent<UIWidget>();
-			// Targets without a UIWidget are not recorded, and SetDefaultColor looks up every
-			// target, so each target needs a UIWidget.
+			// Targets without a UIWidget are not recorded, and SetDefaultColor leaves them as they
+			// are.
 			if( widget != null )
 				normalColors.Add( go, widget.color );
 
@@ -91,7 +91,8 @@ public class ToogleColor : MonoBehaviour
 	public void SetDefaultColor()
 	{
 		foreach( GameObject g in tweenTargets )
-			TweenColor.Begin( g, duration, normalColors[g] );
+			if( normalColors.ContainsKey( g ) )
+				TweenColor.Begin( g, duration, normalColors[g] );
 	}
 
 	public void SetPressedColor()

@@ -37,6 +37,6 @@ public class UICenterOnClickPublic : MonoBehaviour
 			// 6 is the spring strength used for SpringPanel.
 			SpringPanel.Begin( sv.cachedGameObject, offset, 6f );
 		}
-		sv.Refresh();
+		if( sv != null ) sv.Refresh();
 	}
 }

@@ -44,7 +44,7 @@ public class UiMapItem : MonoBehaviour
 		if( we != null )
 			we.SetAnchor( null );
 
-		uiParent = NGUITools.FindInParents<UIWidget>( we.transform.parent );
+		uiParent = NGUITools.FindInParents<UIWidget>( transform.parent );
 
 		if( uiParent == null )
 			return;
@@ -166,9 +166,15 @@ public class UiMapItem : MonoBehaviour
 
 		if( unitType == posistionType.PIXELS )
 		{
-			// Pixels are computed from the widget's size here, whereas UpdatePosition divides by
-			// the texture or sprite size when one exists.
+			// Pixels of the texture or sprite when one exists, else of the widget, as UpdatePosition
+			// reads them.
 			position = new Vector2( repos.x * uiParent.width, repos.y * uiParent.height );
+			UITexture m = uiParent.GetComponent<UITexture>();
+			UISprite sp = uiParent.GetComponent<UISprite>();
+			if( m != null && m.mainTexture != null )
+				position = new Vector2( repos.x * m.mainTexture.width, repos.y * m.mainTexture.height );
+			else if( sp != null )
+				position = new Vector2( repos.x * sp.GetAtlasSprite().width, repos.y * sp.GetAtlasSprite().height );
 		}
 	}
 

@@ -88,9 +88,10 @@ public class UiTextureRatio : MonoBehaviour
 
 		// Get the size of the parent widget
 		Rect sourceRect = new Rect( 0, 0, (float)uiParent.width, (float)uiParent.height );
-		// The current texture size provides the aspect ratio that is scaled into the parent's
-		// rect.
-		Rect targetRect = new Rect( 0, 0, uiTex.width, uiTex.height );
+		// The texture's size, or the widget's while it has none, provides the aspect ratio that is
+		// scaled into the parent's rect.
+		Texture tex = uiTex.mainTexture;
+		Rect targetRect = tex != null ? new Rect( 0, 0, tex.width, tex.height ) : new Rect( 0, 0, uiTex.width, uiTex.height );
 
 		Rect newRect;
 		// Calculate an optimal fit for the BG. Here "fit" only concerns the aspect,

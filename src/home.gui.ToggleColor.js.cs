@@ -82,7 +82,9 @@ public class ToggleColor : MonoBehaviour {
 	{
 		foreach(GameObject go in tweenTargets)
 		{
-			TweenColor.Begin(go,  duration, normalColors[go]);
+			// A target with no widget has no recorded colour to go back to.
+			if(normalColors.ContainsKey(go))
+				TweenColor.Begin(go,  duration, normalColors[go]);
 		}
 	}
 	

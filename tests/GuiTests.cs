@@ -239,5 +239,8 @@ public class GuiTests : SceneTest
         ratio.aspect = UiTextureRatio.TextureAspectRatio.FillParent;
         parent.height = 500;
         Assert.Equal(new[] { 2000, 500 }, new[] { tex.width, tex.height });
+        tex.mainTexture = new Texture2D(300, 300);
+        parent.height = 400;
+        Assert.Equal(new[] { 400, 400 }, new[] { tex.width, tex.height });
     }
 }

@@ -59,6 +59,10 @@ public class MediaTests : SceneTest
         Assert.True(audios.Stop(true));
         Assert.False(audios.Stop(true));
         Assert.Equal(new[] { "Ping:end", "Ping:end" }, rec.Got);
+        audios.PlayCustomAudio(guide);
+        Assert.True(audios.Stop(false));
+        Host.Step(8, 0.25f);
+        Assert.Equal(2, rec.Got.Count);
 
         audios.sources = new[] { guide, music };
         audios.PlayAllVideo();
@@ -136,6 +140,13 @@ public class MediaTests : SceneTest
         Assert.Single(rec.Got);
         Host.Step(0.25f);
         Assert.Equal("Ping:held", rec.Got[1]);
+        var back = Make<PlayAnimation>("back");
+        back.target = door; back.animationName = "hold"; back.animSpeed = -1;
+        back.sendMessageOnFinish = true; back.messages = new[] { Msg(rec, "Ping", "back") };
+        Host.Step(14, 0.25f);
+        Assert.Equal(2, rec.Got.Count);
+        Host.Step(0.25f);
+        Assert.Equal("Ping:back", rec.Got[2]);
     }
 
     [Fact] // J52

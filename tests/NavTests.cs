@@ -524,7 +524,11 @@ public class NavTests : SceneTest
     {
         TextureLOD lod = Lod("near.png", out Transform cam);
         cam.position = V(0f, 0f, -30f);
-        Host.Step(0.1f);
+        cam.tag = "Untagged";
+        Host.Step(2, 0.1f);
+        cam.tag = "MainCamera";
+        Host.Step(2, 0.1f);
+        Assert.False(Logged("Exception"));
         Assert.Equal(lod.localTex1, Shown(lod));
         cam.position = V(0f, 0f, -20f);
         Host.Step(0.1f);

@@ -37,12 +37,13 @@ public class NguiTests : SceneTest
         Color normal = new Color(0.2f, 0.2f, 0.2f, 1f);
         label.color = normal;
         var tab = Make<ToogleColor>("tab", root.transform);
-        tab.tweenTargets = new[] { label.gameObject };
+        var bare = new GameObject("bare");
+        tab.tweenTargets = new[] { label.gameObject, bare };
         var tabToggle = tab.GetComponent<UIToggle>();
         tabToggle.group = 1; tabToggle.value = true;
         var label2 = Widget<UILabel>("label2", root.transform, 100, 20);
         var tab2 = Make<ToggleColor>("tab2", root.transform);
-        tab2.tweenTargets = new[] { label2.gameObject };
+        tab2.tweenTargets = new[] { label2.gameObject, bare };
         tab2.GetComponent<UIToggle>().group = 1;
         var extra = Widget<UISprite>("extra", root.transform, 10, 10);
         var button = extra.gameObject.AddComponent<UIButton>();
@@ -65,6 +66,7 @@ public class NguiTests : SceneTest
         Assert.False(tabToggle.value);
         Same(normal, label.color);
         Same(tab2.pressed, label2.color);
+        Assert.False(Logged("Exception"));
     }
 
     [Fact] // J53
@@ -157,6 +159,8 @@ public class NguiTests : SceneTest
         Host.Step(60, 0.05f);
         Assert.True(finished);
         Assert.Equal(new Vector3(-500, 0, 0), panel.transform.localPosition);
+        Make<UIWidget>("lone").gameObject.AddComponent<UICenterOnClickPublic>().SendMessage("OnClick");
+        Assert.False(Logged("Exception"));
     }
 
     [Fact] // J54
@@ -195,9 +199,13 @@ public class NguiTests : SceneTest
         Assert.Null(poi.leftAnchor.target);
         Host.Step(0.1f);
         Assert.Equal(new Vector3(-375, -200, 0), poi.transform.localPosition);
+        var bare = Make<UiMapItem>("bare", image.transform);
         image.width = 2000;
         Host.Step(0.1f);
         Assert.Equal(new Vector3(-750, -200, 0), poi.transform.localPosition);
+        Assert.Equal(new Vector3(-1000, 250, 0), bare.transform.localPosition);
+        item.SetToCurrent();
+        Assert.Equal(new Vector2(250, 100), item.position);
 
         poi.SendMessage("OnClick");
         Assert.Equal(new[] { "Ping:poi" }, rec.Got);

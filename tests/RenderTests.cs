@@ -74,7 +74,7 @@ public class RenderTests : SceneTest
         rend.sharedMaterial = Mat("Stone");
         rend.sharedMaterial.color = new Color(1, 0.5f, 0, 0.8f);
         var fade = go.AddComponent<ObjectFade>();
-        fade.m_disableRenderer = new Renderer[0];
+        fade.m_disableRenderer = new Renderer[] { rend };
         fade.startState = ObjectFade.ObjectFadeState.FadeIn;
         fade.waitFadeInDelay = 0.5f; fade.fadeInTime = 1f; fade.fadeOutTime = 2f;
         go.SetActive(true);
