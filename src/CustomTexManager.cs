@@ -61,10 +61,12 @@ public class CustomTexManager : MonoBehaviour {
 		}
 	}
 	public void ActivateGo(string idx) {
-		DeactivateAll();
 		int index = int.Parse(idx);
+		// Read before all are reset: shown alone, the object is turned off; else it is shown alone.
+		bool alone = texturedgo.Count > index && texturedgo[index].activeSelf && texturedgo.FindAll(g => g.activeSelf).Count == 1;
+		DeactivateAll();
 		if (texturedgo.Count > index) {
-			if (!texturedgo[index].activeSelf) {
+			if (!alone) {
 				Debug.Log ("Activating GO");
 				texturedgo [index].SetActive (true);
 				nontexturedgo [index].SetActive (false);

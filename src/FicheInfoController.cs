@@ -247,8 +247,7 @@ public class FicheInfoController : MonoBehaviour {
             m_croix.SetActive(false);
         }
 
-        // Saving reads m_croix.activeInHierarchy, so it writes 1 if the cross or any parent is
-        // inactive, even when the preference was 0.
+        // Saving reads the cross's own state, so a hidden panel does not change the preference.
         SavePlayerPrefAccordingToMode();
     }
 
@@ -305,7 +304,7 @@ public class FicheInfoController : MonoBehaviour {
     public void SavePlayerPrefAccordingToMode()
     {
         // Cross visible saves 0, hidden saves 1, the inverse of IsCrossDisplayedForActiveMode.
-        int value = (m_croix.activeInHierarchy) ? 0 : 1;
+        int value = (m_croix.activeSelf) ? 0 : 1;
 
         switch (m_currentMode)
         {

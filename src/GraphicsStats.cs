@@ -31,6 +31,6 @@ public class GraphicsStats : MonoBehaviour
 			}
 		}
 		
-		Debug.Log("There are " + vertices + " vertices and " + triangles + " triangles in this object.");
+		guiText.text = "There are " + vertices + " vertices and " + triangles + " triangles in this object.";
 	}
 }

@@ -211,9 +211,9 @@ public class PoiBehaviour : MonoBehaviour {
 		//remove current items
 		foreach(GameObject current in instanciatedObjects)
 		{
-			// Destroyed objects stay in the list, so it grows with each show and hide cycle.
 			GameObject.Destroy(current);
 		}
+		instanciatedObjects.Clear();
 
 		//control panel
 		foreach( BasicMenuButton item in controlButtons)
@@ -268,8 +268,8 @@ public class PoiBehaviour : MonoBehaviour {
 				loadingUi.enabled = false;
 			}
 		}
-		// An empty resourcePath throws here, since its last character is read.
-		if(resourcePath[resourcePath.Length -1] != '/')// add / if forgotten
+		// An empty resourcePath stays empty: textures are then at the top of Resources.
+		if(resourcePath.Length > 0 && resourcePath[resourcePath.Length -1] != '/')// add / if forgotten
 		{
 			resourcePath += '/';
 		}

@@ -94,6 +94,13 @@ public class GpsTests : SceneTest
         Assert.False(menu.IsMasked || buttons.enabled);
         Assert.Equal(0, poi.transform.childCount);
         Assert.Null(sphere.sharedMaterial.mainTexture);
+
+        // No resource path: the textures are at the top of Resources.
+        poi.resourcePath = ""; Host.Resources["Sky"] = sky;
+        poi.ShowPoi();
+        Host.Step(3, 0.1f);
+        Assert.False(poi.isLoading);
+        Assert.Same(sky, sphere.sharedMaterial.mainTexture);
     }
 
     [Fact] // J19

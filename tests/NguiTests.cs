@@ -310,6 +310,8 @@ public class NguiTests : SceneTest
         texman.Relay("1");
         Assert.Equal(new[] { false, true }, texman.texturedgo.ConvertAll(g => g.activeSelf));
         Assert.Equal(new[] { true, false }, texman.nontexturedgo.ConvertAll(g => g.activeSelf));
+        texman.Relay("1");
+        Assert.True(texman.texturedgo.TrueForAll(g => !g.activeSelf));
         Host.Step(3, 0.1f);
         Same(Color.grey, labels[1].color);
         texman.Relay("3");

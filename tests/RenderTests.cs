@@ -239,6 +239,6 @@ public class RenderTests : SceneTest
         hidden.sharedMesh = quad; hidden.gameObject.SetActive(false);
         go.SetActive(true);
         Host.Step(0.1f);
-        Assert.True(Logged("There are 8 vertices and 4 triangles in this object."));
+        Assert.Equal("There are 8 vertices and 4 triangles in this object.", go.guiText.text);
     }
 }
