@@ -2,8 +2,6 @@ using UnityEngine;
 using System.Collections.Generic;
 
 [System.Serializable]
-[AddComponentMenu("Telletia/Interactions/Click Manager")]
-[RequireComponent (typeof(Camera))]
 public class IgnoreItem
 {
 public string name;
@@ -41,6 +39,8 @@ public void Draw()
 
 }
 
+[AddComponentMenu("Telletia/Interactions/Click Manager")]
+[RequireComponent (typeof(Camera))]
 public class ClickManager : MonoBehaviour {
 	
 	public LayerMask mask;

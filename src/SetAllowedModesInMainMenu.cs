@@ -75,11 +75,10 @@ public class SetAllowedModesInMainMenu : MonoBehaviour {
             g.Reposition();
             if (m_replaceLastButtonSprite)
             {
-                // The last grid child takes the end sprite; an empty grid would throw here. The
-                // sprite name is the literal one, not m_withSprite.
+                // The last grid child takes the end sprite; an empty grid would throw here.
                 Transform[] gList = g.GetChildList().ToArray();
                 Debug.Log("Nombre d'item dans le menu : " + gList.Length);
-                gList[gList.Length - 1].GetComponent<UISprite>().spriteName = "bouton_parelou";
+                gList[gList.Length - 1].GetComponent<UISprite>().spriteName = m_withSprite;
                 
             }
         }

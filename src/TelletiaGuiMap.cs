@@ -59,6 +59,11 @@ public class TelletiaGuiMap : MonoBehaviour {
 		backgroundTex.SetPixel(0,0,backgroundColor);
 		backgroundTex.Apply();
 	}
+
+	// Immediate, since the component also runs in edit mode.
+	void OnDestroy () {
+		DestroyImmediate(backgroundTex);
+	}
 	
 	private bool fadingDone = false;
 	
@@ -79,7 +84,9 @@ public class TelletiaGuiMap : MonoBehaviour {
 
 		// backgroundTex is created in Start; with ExecuteInEditMode, OnGUI may run before Start in
 		// the editor.
-		GUI.DrawTexture(myRect,backgroundTex);
+		if(useBackground) {
+			GUI.DrawTexture(myRect,backgroundTex);
+		}
 		if(background!=null) {
 			// Draw Background
 			GUI.DrawTexture(myRect,background,imageScaleMode);

@@ -89,6 +89,11 @@ public class TelletiaGuiText : MonoBehaviour {
 		
 		previousTouches = new List<Touch>();
 	}
+
+	void OnDestroy () {
+		Destroy(backgroundTex);
+		Destroy(textBackgroundTex);
+	}
 	
 	/// <summary>
 	/// Reloads the text and restarts the colour effect each time the component is enabled.

@@ -37,6 +37,7 @@ namespace UnityEngine
             Scene.ScheduleDestroy(obj, Time.time + t);
         }
 
+        public static void DestroyImmediate(Object obj) { if (Alive(obj)) obj.DestroyNow(); }
         internal virtual void DestroyNow() { m_destroyed = true; }
 
         public static Object Instantiate(Object original)
