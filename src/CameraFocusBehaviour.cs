@@ -171,7 +171,8 @@ public class CameraFocusBehaviour : MonoBehaviour
 		  // The image is centred on the screen at the pixel size given by size.
 		  position.center = screenArea.center;
 			GUI.DrawTexture(position, currentTexture, ScaleMode.ScaleToFit, true);
-			remainingTime -= Time.deltaTime;
+			if (Event.current.type == EventType.Repaint)
+				remainingTime -= Time.deltaTime;
 		}
 		else
 		{
@@ -192,7 +193,8 @@ public class CameraFocusBehaviour : MonoBehaviour
 			float alpha = (1 - remainingTime/fadeTime);
 		  GUI.color = new Color(1, 1, 1, alpha);
 			GUI.DrawTexture(position, currentTexture, ScaleMode.ScaleToFit, true);
-			remainingTime -= Time.deltaTime;
+			if (Event.current.type == EventType.Repaint)
+				remainingTime -= Time.deltaTime;
 		}
 		else
 		{
@@ -227,7 +229,8 @@ public class CameraFocusBehaviour : MonoBehaviour
 				float alpha = (remainingTime/fadeTime);
 			  GUI.color = new Color(1, 1, 1, alpha);
 				GUI.DrawTexture(position, currentTexture, ScaleMode.ScaleToFit, true);
-				remainingTime -= Time.deltaTime;
+				if (Event.current.type == EventType.Repaint)
+					remainingTime -= Time.deltaTime;
 		}
 		else{
 				myState = CameraFocusBehaviourState.idle;

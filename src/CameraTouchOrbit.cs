@@ -55,7 +55,10 @@ public class CameraTouchOrbit : MonoBehaviour
             // Positions are flipped to a top-left origin to match the ignore rects. A touch inside
             // any zone skips orbiting this frame.
             if (ignoreZones.TrueForAll(obj => !obj.isInRect(new Vector2(Input.mousePosition.x, Screen.height - Input.mousePosition.y))) == false)
+            {
+                UpdatePreviousTouch();
                 return;
+            }
 
             //one touch to rotate
             if (Input.touchCount == 1 && Input.GetTouch(0).phase == TouchPhase.Moved)

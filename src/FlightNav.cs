@@ -272,7 +272,7 @@ public class FlightNav : MonoBehaviour
 
                 CollisionFlags flags = controller.Move(newPos - originalPos);
 
-                if (flags == CollisionFlags.Sides || flags == CollisionFlags.Sides)
+                if ((flags & CollisionFlags.Sides) != 0)
                 {
                     transform.position = originalPos;
                 }
@@ -337,7 +337,7 @@ public class FlightNav : MonoBehaviour
 
                 CollisionFlags flags = controller.Move(newPos - originalPos);
 
-                if (flags == CollisionFlags.Sides || flags == CollisionFlags.Sides)
+                if ((flags & CollisionFlags.Sides) != 0)
                 {
                     transform.position = originalPos;
                 }

@@ -72,10 +72,10 @@ public class FlyCamera : MonoBehaviour
 			float os = GUILayout.HorizontalSlider( translateSpeed, translateSpeedLimits.min, translateSpeedLimits.max );
 			if( os != translateSpeed ){
 				// A slider moved this frame blocks mouse-look, so dragging a slider does not also
-				// rotate the camera.
+				// rotate the camera; the layout and repaint passes, where no slider moves, keep the flag.
 				disableNavigation	= true;
 				translateSpeed		= os;
-			} else {
+			} else if( Event.current.type != EventType.Layout && Event.current.type != EventType.Repaint ) {
 				disableNavigation = false;
 			}
 			
@@ -112,7 +112,7 @@ public class FlyCamera : MonoBehaviour
 				// units of yaw.
 				delta *= rotateSpeed * Time.deltaTime;
 				thisTransform.RotateAroundLocal( Vector3.up, delta.x );
-				thisTransform.RotateAroundLocal( thisTransform.TransformDirection( Vector3.right ), -delta.y );
+				thisTransform.RotateAroundLocal( Vector3.right, -delta.y );
 			}
 		}
 		else

@@ -40,9 +40,9 @@ public class TelletiaCameraFromAToB : MonoBehaviour {
 			{
 				is_moving = true;
 				
-				// Any index below the last one takes this branch, so the Count - 2 branch below is
-				// never reached.
-				if(i < targetlist.Count - 1)
+				// Each index below the last two shows its own item; the second-to-last shows none and
+				// the last all.
+				if(i < targetlist.Count - 2)
 				{
 					texmanager.ActivateGo(s_index);
 				}
@@ -78,9 +78,9 @@ public class TelletiaCameraFromAToB : MonoBehaviour {
 		startrot = cam.rotation;
 		startpos = cam.position;
 		
-		// Rotation is compared angle by angle in Euler form; when it already matches, the camera
-		// does not move, even if its position differs.
-		if(Mathf.Abs(startrot.eulerAngles.x - goal.rotation.eulerAngles.x) > 0.01f || Mathf.Abs(startrot.eulerAngles.y - goal.rotation.eulerAngles.y) > 0.01f || Mathf.Abs(startrot.eulerAngles.z - goal.rotation.eulerAngles.z) > 0.01f)
+		// Position is compared, then rotation angle by angle in Euler form; the camera stays only
+		// when both already match.
+		if(startpos != goal.position || Mathf.Abs(startrot.eulerAngles.x - goal.rotation.eulerAngles.x) > 0.01f || Mathf.Abs(startrot.eulerAngles.y - goal.rotation.eulerAngles.y) > 0.01f || Mathf.Abs(startrot.eulerAngles.z - goal.rotation.eulerAngles.z) > 0.01f)
 		{
 			speedrot = 0;
 			speedpos = 0;

@@ -145,7 +145,7 @@ public class TelletiaVideoBackground : MonoBehaviour
 
     void OnGUI()
     {
-        if (showDebugInfo)
+        if (showDebugInfo && wcamTex != null)
         {
             GUILayout.BeginArea(new Rect(0, 0, 500, 600));
             GUILayout.BeginVertical();

@@ -278,9 +278,21 @@ public class NavTests : SceneTest
         Host.SetMouse(P(410f, 300f), true); Host.Step(F);
         // 10 px * 0.4 * 0.125 s = 0.5 rad of yaw.
         Near(Q(0f, 90f + 0.5f * Mathf.Rad2Deg, 0f), fly.transform.rotation);
+        // Then 10 px down: 0.5 rad of pitch about its own right axis.
+        Host.SetMouse(P(410f, 290f), true); Host.Step(F);
+        Near(Q(0.5f * Mathf.Rad2Deg, 90f + 0.5f * Mathf.Rad2Deg, 0f), fly.transform.rotation);
 
         fly.SendMessage("ResetInitialTransform");
         Near(Vector3.zero, fly.transform.position);
+        Near(Quaternion.identity, fly.transform.rotation);
+
+        // Dragging a speed slider turns nothing.
+        fly.translateSpeedLimits = new Limit(0f, 10f); fly.rotateSpeedLimits = new Limit();
+        fly.interactiveSetup = true;
+        Host.SetMouse(P(0f, 0f), false); Host.Step(F);
+        Rect r = Host.Drawn.Find(d => d.Kind == "Slider").Rect;
+        for (int i = 0; i < 4; i++) { Host.SetMouse(P(r.x + 10f * i, 600f - r.center.y), true); Host.Step(F); }
+        Assert.Equal(10f * 3 / r.width * 10f, fly.translateSpeed, 3);
         Near(Quaternion.identity, fly.transform.rotation);
     }
 
@@ -422,6 +434,12 @@ public class NavTests : SceneTest
 
         Host.SetAxis("Mouse ScrollWheel", -30f); Host.Step(F);
         OrbitAt(orbit, 45f, 10f, 40f);
+
+        // Into a zone and back out: only the last frame's 10 px right and 100 down count.
+        Touch(P(300f, 300f), Began);
+        Touch(P(150f, 580f), Moved);
+        Touch(P(160f, 480f), Moved);
+        OrbitAt(orbit, 48.125f, 30f, 40f);
     }
 
     [Fact] // J36
@@ -433,8 +451,13 @@ public class NavTests : SceneTest
         goal.position = V(10f, 0f, 0f);
         goal.rotation = Q(0f, 90f, 0f);
         fly.targetlist = new List<Transform> { goal, new GameObject("view1").transform };
+        // The second-to-last view shows no item in its textured form.
+        var item = new GameObject("item");
+        fly.texmanager.texturedgo = new List<GameObject> { item };
+        fly.texmanager.nontexturedgo = new List<GameObject> { new GameObject("plain") };
         Host.Step(0.1f);
         fly.GoToDirection("0");
+        Assert.False(item.activeSelf);
         Host.Step(24, 0.1f);
         // A quarter of the way up the 150 m climb, an eighth of the way along.
         Near(V(1.25f, 9.375f, 0f), fly.transform.position);
