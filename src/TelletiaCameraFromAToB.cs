@@ -78,9 +78,9 @@ public class TelletiaCameraFromAToB : MonoBehaviour {
 		startrot = cam.rotation;
 		startpos = cam.position;
 		
-		// Position is compared, then rotation angle by angle in Euler form; the camera stays only
-		// when both already match.
-		if(startpos != goal.position || Mathf.Abs(startrot.eulerAngles.x - goal.rotation.eulerAngles.x) > 0.01f || Mathf.Abs(startrot.eulerAngles.y - goal.rotation.eulerAngles.y) > 0.01f || Mathf.Abs(startrot.eulerAngles.z - goal.rotation.eulerAngles.z) > 0.01f)
+		// Position is compared, then rotation angle by angle in Euler form, each within 0.01; the
+		// camera stays only when both already match.
+		if(Vector3.Distance(startpos, goal.position) > 0.01f || Mathf.Abs(startrot.eulerAngles.x - goal.rotation.eulerAngles.x) > 0.01f || Mathf.Abs(startrot.eulerAngles.y - goal.rotation.eulerAngles.y) > 0.01f || Mathf.Abs(startrot.eulerAngles.z - goal.rotation.eulerAngles.z) > 0.01f)
 		{
 			speedrot = 0;
 			speedpos = 0;

@@ -447,26 +447,38 @@ public class NavTests : SceneTest
     {
         var fly = Make<TelletiaCameraFromAToB>("flightcam");
         fly.texmanager = Make<CustomTexManager>("texman");
-        var goal = new GameObject("view0").transform;
+        var goal = new GameObject("view1").transform;
         goal.position = V(10f, 0f, 0f);
         goal.rotation = Q(0f, 90f, 0f);
-        fly.targetlist = new List<Transform> { goal, new GameObject("view1").transform };
+        var other = new GameObject("view0").transform;
+        other.rotation = goal.rotation;
+        fly.targetlist = new List<Transform> { other, goal, new GameObject("all").transform };
         // The second-to-last view shows no item in its textured form.
         var item = new GameObject("item");
         fly.texmanager.texturedgo = new List<GameObject> { item };
         fly.texmanager.nontexturedgo = new List<GameObject> { new GameObject("plain") };
         Host.Step(0.1f);
-        fly.GoToDirection("0");
+        fly.GoToDirection("1");
         Assert.False(item.activeSelf);
         Host.Step(24, 0.1f);
         // A quarter of the way up the 150 m climb, an eighth of the way along.
         Near(V(1.25f, 9.375f, 0f), fly.transform.position);
-        fly.GoToDirection("1");
+        fly.GoToDirection("0");
         Assert.True(Logged("Already moving!"));
         Host.Step(180, 0.1f);
         Near(goal.position, fly.transform.position);
         Assert.True(Quaternion.Angle(goal.rotation, fly.transform.rotation) < 0.5f);
         Assert.Equal(0, goal.childCount);
+        // Pressed again on arrival, the view is already reached: the camera stays.
+        Vector3 arrived = fly.transform.position;
+        fly.GoToDirection("1");
+        Host.Step(10, 0.1f);
+        Assert.True(Logged("Already there!"));
+        Assert.Equal(arrived, fly.transform.position);
+        // A view elsewhere with the same rotation is still flown to.
+        fly.GoToDirection("0");
+        Host.Step(200, 0.1f);
+        Near(other.position, fly.transform.position);
     }
 
     CaptureFrames Capture(out Camera cam, out Animation anim, out string folder)
