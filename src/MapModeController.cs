@@ -239,7 +239,7 @@ public class MapModeController : MonoBehaviour {
         int l_currentCaseIndex = 0;
         int l_currentGridIndex = 0;
         int l_decallage = 0;
-        MediaData l_nrp;
+        MediaData l_media;
         UIButton l_button;
         UIWidget l_widgetGrid;
         UISprite l_bandeau;
@@ -333,15 +333,15 @@ public class MapModeController : MonoBehaviour {
                 // media cases in the hierarchy.
                 l_instanciatedPrefab.name = (m_listeMedias[l_currentCaseIndex].m_mediaType == MediaType.TITLE ? string.Empty : "_")  + l_currentCaseIndex + "_" + l_instanciatedPrefab.name;
                 l_texture = l_instanciatedPrefab.GetComponentInChildren<UITexture>();
-                l_nrp = m_listeMedias[l_currentCaseIndex];
+                l_media = m_listeMedias[l_currentCaseIndex];
                 //couleur de l'encadrer de l'icone
                 if (m_listeMedias[l_currentCaseIndex].m_mediaType == MediaType.TITLE)
                 {
                     l_texture.color = m_titleColor;
                 }
-                l_texture.mainTexture = l_nrp.m_iconTexture;
-                l_texture.width = l_nrp.m_iconTexture.width;
-                l_texture.height = l_nrp.m_iconTexture.height;
+                l_texture.mainTexture = l_media.m_iconTexture;
+                l_texture.width = l_media.m_iconTexture.width;
+                l_texture.height = l_media.m_iconTexture.height;
                 l_widget = l_instanciatedPrefab.GetComponent<UIWidget>();
                 //si on est au dernier média et pas prévu pour s'afficher sur une demi-grille
                 if (l_currentCaseIndex == m_listeMedias.Length - 1 && (l_currentCaseIndex + l_decallage) % 2 == 0)
@@ -349,7 +349,7 @@ public class MapModeController : MonoBehaviour {
                     //on le met sur une ligne entière
                     l_widget.SetRect(0f, 0f, l_panel.width, l_hauteurCase + 1f);
                 }
-                else if (l_nrp.m_mediaType == MediaType.TITLE)
+                else if (l_media.m_mediaType == MediaType.TITLE)
                 {
                     l_widget.SetRect(0f, 0f, l_panel.width / 4, l_hauteurCase + 1f);
                 }
@@ -372,13 +372,13 @@ public class MapModeController : MonoBehaviour {
                 l_button = l_instanciatedPrefab.GetComponent<UIButton>();
                 // This renames the GameObject. The Show*Delegate handlers read
                 // UIButton.current.name to find the POI or video.
-                l_button.name = l_nrp.m_name;
+                l_button.name = l_media.m_name;
                 UISprite[] l_sprite = l_instanciatedPrefab.GetComponentsInChildren<UISprite>();
                 // The prefab is expected to hold two sprites, one named "Corner"; the other is
                 // taken as the icon.
                 UISprite l_cornerSprite = l_sprite[0].name == "Corner" ? l_sprite[0] : l_sprite[1];
                 UISprite l_iconSprite = l_sprite[0].name != "Corner" ? l_sprite[0] : l_sprite[1];
-                switch (l_nrp.m_mediaType)
+                switch (l_media.m_mediaType)
                 {
                     case MediaType.TITLE:
                         l_cornerSprite.enabled = false;
@@ -410,7 +410,7 @@ public class MapModeController : MonoBehaviour {
                 
                 m_instanciatedObjects.Add(l_instanciatedPrefab);
                 l_label = l_instanciatedPrefab.GetComponentInChildren<UILocalize>();
-                l_label.key = l_nrp.m_name_LocalizeKey;
+                l_label.key = l_media.m_name_LocalizeKey;
                 if (l_currentSubGrid != null)
                 {
                     l_currentSubGrid.Reposition();
