@@ -17,26 +17,26 @@ public class UICenterOnClickPublic : MonoBehaviour
 		// A UICenterOnChild in the parents takes priority; the manual spring below only runs when
 		// none exists and the panel clips.
 		UICenterOnChild center = NGUITools.FindInParents<UICenterOnChild>( gameObject );
-		UIPanel sv = NGUITools.FindInParents<UIPanel>( gameObject );
+		UIPanel panel = NGUITools.FindInParents<UIPanel>( gameObject );
 
 		if( center != null )
 		{
 			if( center.enabled ) center.CenterOn( transform );
 		}
-		else if( sv != null && sv.clipping != UIDrawCall.Clipping.None )
+		else if( panel != null && panel.clipping != UIDrawCall.Clipping.None )
 		{
-			UIScrollView dv = sv.GetComponent<UIScrollView>();
+			UIScrollView scrollView = panel.GetComponent<UIScrollView>();
 
 			// Negating the item's local position inside the panel moves the panel so the item sits
 			// at its centre. An item at (120, -40) gives an offset of (-120, 40).
-			Vector3 offset = -sv.cachedTransform.InverseTransformPoint( transform.position );
+			Vector3 offset = -panel.cachedTransform.InverseTransformPoint( transform.position );
 			// On a locked axis the current panel position is kept, so the spring only moves along
 			// directions the scroll view permits.
-			if( !dv.canMoveHorizontally ) offset.x = sv.cachedTransform.localPosition.x;
-			if( !dv.canMoveVertically ) offset.y = sv.cachedTransform.localPosition.y;
+			if( !scrollView.canMoveHorizontally ) offset.x = panel.cachedTransform.localPosition.x;
+			if( !scrollView.canMoveVertically ) offset.y = panel.cachedTransform.localPosition.y;
 			// 6 is the spring strength used for SpringPanel.
-			SpringPanel.Begin( sv.cachedGameObject, offset, 6f );
+			SpringPanel.Begin( panel.cachedGameObject, offset, 6f );
 		}
-		if( sv != null ) sv.Refresh();
+		if( panel != null ) panel.Refresh();
 	}
 }
