@@ -74,16 +74,16 @@ public class ClickManager : MonoBehaviour {
 		Vector2 pos = new Vector2(Input.mousePosition.x,Screen.height - Input.mousePosition.y);
 		// Any ignore zone that contains the point swallows the tap, so no raycast is made; an
 		// empty list blocks nothing.
-		if(!ignoreZones.TrueForAll(delegate (IgnoreItem obj){
-					return !obj.isInRect(pos);
+		if(!ignoreZones.TrueForAll(delegate (IgnoreItem ignoreZone){
+					return !ignoreZone.isInRect(pos);
 		}))
 		{
 			return;
 		}
 		// The extra zones only apply while UseficheInfoIgnoreZone has been called and
 		// NotUseficheInfoIgnoreZone has not.
-		if(use_ficheInfoIgnoreZones && !ignoreZonesFicheInfo.TrueForAll(delegate (IgnoreItem obj){
-					return !obj.isInRect(pos);
+		if(use_ficheInfoIgnoreZones && !ignoreZonesFicheInfo.TrueForAll(delegate (IgnoreItem ignoreZone){
+					return !ignoreZone.isInRect(pos);
 		}))
 		{
 			return;
