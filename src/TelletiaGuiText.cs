@@ -340,9 +340,9 @@ public class TelletiaGuiText : MonoBehaviour {
 	/// </summary>
 	Vector2 EstimatedTouchDeltaPosition(Touch touchInput)  {
 		// Locate the same touch id inside the previous available position;
-		int id = previousTouches.FindIndex((Touch obj)=>{return obj.fingerId == touchInput.fingerId;});
-		if(id!=-1) {
-			return touchInput.position - previousTouches[id].position;
+		int index = previousTouches.FindIndex((Touch previousTouch)=>{return previousTouch.fingerId == touchInput.fingerId;});
+		if(index!=-1) {
+			return touchInput.position - previousTouches[index].position;
 		} 
 		return Vector2.zero;
 	}
