@@ -47,7 +47,6 @@ public class PoiBehaviour : MonoBehaviour {
 	public LoadingGui loadingUi;
 
 	static bool isUnloadingAsset = false;
-	private static System.Converter<SendMessageObject,ClickListenerItem> dt;
 
 	public bool isOn
 	{
