@@ -118,14 +118,12 @@ public class EcorcheController : MonoBehaviour
 
     public void Reset()
     {
-        const bool p_isStackedNotAValue = true;
-
         // Stacked mode starts on the top layer with Up covered; unstacked starts on layer 0 with
         // Down covered.
         m_index = m_isStacked ? m_ecorche.Length - 1 : 0;
         SetLevel();
         //mash logic for stacked
-        m_cacheUp.SetActive(m_isStacked == p_isStackedNotAValue );
+        m_cacheUp.SetActive(m_isStacked);
         m_cacheDown.SetActive(!m_isStacked);
     }
 
