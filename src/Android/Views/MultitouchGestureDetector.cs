@@ -156,23 +156,23 @@ namespace Android.Views
                     }
                     Vector2 l_DeltaPos = Vector2.zero;
                     // Pan event only valid when every touch moved, or the mouse button is held beyond its first frame //
-                    bool first_frame = false;
+                    bool b_PanValid = false;
                     if (i_NumTouchPoints > 0)
                     {
                         // One non-moving finger blocks the pan. The delta is the mean over all
                         // touches.
-                        first_frame = Array.TrueForAll(p_a_Touches, e => e.phase == TouchPhase.Moved);
+                        b_PanValid = Array.TrueForAll(p_a_Touches, e => e.phase == TouchPhase.Moved);
                         Array.ForEach(a_DeltaPos, d => l_DeltaPos += d);
                         l_DeltaPos /= i_NumTouchPoints;
                     }
                     else if (Input.GetMouseButton(0))
                     {
-                        first_frame = !Input.GetMouseButtonDown(0);
+                        b_PanValid = !Input.GetMouseButtonDown(0);
                         l_DeltaPos = Input.mousePosition - m_LastMousePos;
                         m_LastMousePos = Input.mousePosition;
                     }
 
-                    if (first_frame)
+                    if (b_PanValid)
                     {
                         b_Handled = b_Handled || m_Listener.OnPan(l_DeltaPos);
                     }
