@@ -277,9 +277,7 @@ public class ArtLocation : MonoBehaviour
         // Example: one degree of latitude apart gives d=0.01745 rad, or about 111.2 km.
         double d = 2 * System.Math.Atan2(System.Math.Sqrt(c), System.Math.Sqrt(1 - c));
 
-        double dist = EARTH_RADIUS_IN_METERS * d;
-
-        return dist;
+        return EARTH_RADIUS_IN_METERS * d;
     }
 
     //***** Compute the course between 2 points defined by latitude and longitude
@@ -391,9 +389,7 @@ public class ArtLocation : MonoBehaviour
 
         double exp = System.Math.Pow(sin_cos, _e / 2.0);
 
-        double ln = System.Math.Log(tan * exp);
-
-        return ln;
+        return System.Math.Log(tan * exp);
 
     }
 

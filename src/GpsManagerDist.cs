@@ -361,9 +361,7 @@ public class GpsManagerDist : TelletiaManagerTemplate<GpsManagerDist>
         double va1 = sindLat * sindLat + Math.Cos(p_d_Lat1) * Math.Cos(p_d_Lat2)* sindLon * sindLon;
         // atan2 keeps the central angle stable for very short and near-antipodal distances.
         double va2 = 2 * Math.Atan2(Math.Sqrt(va1), Math.Sqrt(1 - va1));
-        double dDistance = EARTH_RADIUS_IN_METERS * va2;
-        
-        return dDistance;
+        return EARTH_RADIUS_IN_METERS * va2;
     }
 
     public static double CourseFromAToB(double p_d_Lat1, double p_d_Long1, double p_d_Lat2, double p_d_Long2)
@@ -405,9 +403,7 @@ public class GpsManagerDist : TelletiaManagerTemplate<GpsManagerDist>
         
         // North maps to +z; the x term is subtracted to undo the reversed longitude sign in the
         // course.
-        Vector3 ret = new Vector3(m_V3_SceneMainCoord.x - (float) (distance * Math.Sin(course)), p_f_Altitude, m_V3_SceneMainCoord.z + (float) (distance * Math.Cos(course)));
-        
-        return ret;
+        return new Vector3(m_V3_SceneMainCoord.x - (float) (distance * Math.Sin(course)), p_f_Altitude, m_V3_SceneMainCoord.z + (float) (distance * Math.Cos(course)));
     }
 
     #endregion

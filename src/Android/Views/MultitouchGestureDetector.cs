@@ -59,8 +59,7 @@ namespace Android.Views
             // the same event are skipped.
             bool b_Handled = false;
 
-            var actionMousePress = ev.type;
-            switch (actionMousePress)
+            switch (ev.type)
             {
                 case EventType.Repaint:
                 case EventType.Layout:
