@@ -104,7 +104,7 @@ public class TouchZoom : MonoBehaviour
         float magnitude = new Vector2(Screen.width, Screen.height).magnitude;
         // Moving the fingers apart by half the screen diagonal changes the focal by the full limit
         // range: with 20 to 90 that is 70.
-        currentSpeed = (float)del / (magnitude*0.5f) *focalLimit.Range;
+        currentSpeed = del / (magnitude*0.5f) *focalLimit.Range;
         currentFocal -= currentSpeed;
         currentSpeed /= Time.deltaTime;
     }
@@ -118,7 +118,7 @@ public class TouchZoom : MonoBehaviour
         
         float magnitude = new Vector2(Screen.width, Screen.height).magnitude;
         delP /= magnitude;
-        currentFocal -= (float)delP * zoomSpeed * 100 * Time.deltaTime;
+        currentFocal -= delP * zoomSpeed * 100 * Time.deltaTime;
 	}
 	
 	void ProcessVelocity()
