@@ -142,20 +142,20 @@ public class GpsManagerDist : TelletiaManagerTemplate<GpsManagerDist>
 
 				if( !m_b_UseGPSAltitude )
 				{
-    				RaycastHit a;
-    				bool hasHit = !Physics.Raycast(m_V3_Position, -m_T_GPSTarget.up, out a, 10000.0f);
+    				RaycastHit hit;
+    				bool noGroundHit = !Physics.Raycast(m_V3_Position, -m_T_GPSTarget.up, out hit, 10000.0f);
     
     				// Last valide position management
     				m_V3_LastValidPosition = m_V3_Position;
     				// Positions below 100 with no ground under them keep the default eye height.
-    				if( !m_b_CalibrateGPSAltitude && hasHit &&  m_V3_Position.y < 100.0f )
+    				if( !m_b_CalibrateGPSAltitude && noGroundHit &&  m_V3_Position.y < 100.0f )
     				{
     					m_V3_Position = m_V3_LastValidPosition;
     					m_V3_Position.y = m_f_DefaultGPSAltitude;
     				}
-    				else if( !m_b_CalibrateGPSAltitude && m_V3_Position.y - a.point.y != m_f_DefaultGPSAltitude )
+    				else if( !m_b_CalibrateGPSAltitude && m_V3_Position.y - hit.point.y != m_f_DefaultGPSAltitude )
     				{
-    					m_V3_Position = a.point;
+    					m_V3_Position = hit.point;
     					if( !m_b_CalibrateGPSAltitude )
     					{
     						m_V3_Position += new Vector3( 0.0f, m_f_DefaultGPSAltitude, 0.0f );
