@@ -228,9 +228,9 @@ public static class ArtCompass
 		}
 
 		// True heading is only read once the compass is started; otherwise 0 is returned.
-		Compass_Status v_LocationStatus = GetStatus();
+		Compass_Status v_CompassStatus = GetStatus();
 
-		if ( v_LocationStatus == Compass_Status.STARTED ){}
+		if ( v_CompassStatus == Compass_Status.STARTED ){}
 		else
 		{
 			Logging.PrintLog(Logging.Type_Log.ERROR, "ArtCompass", "True heading value is not correct (please start location service)")(Logging.Msg);
