@@ -445,9 +445,9 @@ public class ArtLocation : MonoBehaviour
         lon = lambda_c + gam / _n;
 
         // The log argument is R/c; it becomes infinite when R is zero, which is at the cone apex.
-        double Lat = -1.0 / _n * System.Math.Log(System.Math.Abs(R / _c));
+        double L = -1.0 / _n * System.Math.Log(System.Math.Abs(R / _c));
 
-        lat = InverseIsometricLatitude(Lat, System.Math.Pow(10, -11));
+        lat = InverseIsometricLatitude(L, System.Math.Pow(10, -11));
 
     }
 
