@@ -72,7 +72,7 @@ public class TelletiaCameraFromAToB : MonoBehaviour {
 
 		// A clone of the goal, parented to it, is used as a moving waypoint so the goal itself is
 		// never moved.
-		storage = Instantiate(goal) as Transform;
+		storage = Instantiate(goal);
 		storage.SetParent(goal);
 		storage.position = goal.position;
 		startrot = cam.rotation;

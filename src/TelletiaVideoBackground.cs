@@ -114,7 +114,7 @@ public class TelletiaVideoBackground : MonoBehaviour
 
                 Debug.Log("WebcamTextureInfo " + currentTextureWidth + " " + currentTextureHeight);
 
-                MeshFilter _meshFilter = GetComponent<MeshFilter>() as MeshFilter;
+                MeshFilter _meshFilter = GetComponent<MeshFilter>();
 
                 if (_meshFilter == null)
                 {
