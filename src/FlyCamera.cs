@@ -69,23 +69,23 @@ public class FlyCamera : MonoBehaviour
 			}
 			GUI.SetNextControlName( "translationSpeedSlider" );
 			GUILayout.Label( "Modifier la vitesse de translation" );
-			float os = GUILayout.HorizontalSlider( translateSpeed, translateSpeedLimits.min, translateSpeedLimits.max );
-			if( os != translateSpeed ){
+			float newTranslateSpeed = GUILayout.HorizontalSlider( translateSpeed, translateSpeedLimits.min, translateSpeedLimits.max );
+			if( newTranslateSpeed != translateSpeed ){
 				// A slider moved this frame blocks mouse-look, so dragging a slider does not also
 				// rotate the camera; the layout and repaint passes, where no slider moves, keep the flag.
 				disableNavigation	= true;
-				translateSpeed		= os;
+				translateSpeed		= newTranslateSpeed;
 			} else if( Event.current.type != EventType.Layout && Event.current.type != EventType.Repaint ) {
 				disableNavigation = false;
 			}
 			
 			GUI.SetNextControlName( "rotationSpeedSlider" );
 			GUILayout.Label( "Modifier la vitesse de rotation" );
-			float ps = GUILayout.HorizontalSlider( rotateSpeed, rotateSpeedLimits.min, rotateSpeedLimits.max );
+			float newRotateSpeed = GUILayout.HorizontalSlider( rotateSpeed, rotateSpeedLimits.min, rotateSpeedLimits.max );
 			// This second check must not clear the flag the translation slider may have just set.
-			if( ps != rotateSpeed ){
+			if( newRotateSpeed != rotateSpeed ){
 				disableNavigation	= true;
-				rotateSpeed			= ps;
+				rotateSpeed			= newRotateSpeed;
 			} else if( !disableNavigation ) {
 				disableNavigation = false;
 			}
