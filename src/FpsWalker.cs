@@ -25,8 +25,8 @@ public class FpsWalker : MonoBehaviour
         // Gravity builds up every step, also on the ground, so the controller keeps pressing down
         // and the grounded test stays true.
         this.moveDirection.y -= this.gravity * Time.deltaTime;
-        CharacterController component = base.GetComponent<CharacterController>();
-        CollisionFlags flags = component.Move(this.moveDirection * Time.deltaTime);
+        CharacterController controller = base.GetComponent<CharacterController>();
+        CollisionFlags flags = controller.Move(this.moveDirection * Time.deltaTime);
         // The grounded state for the next step comes only from this move's collision flags.
         this.grounded = (flags & CollisionFlags.CollidedBelow) != 0;
     }
