@@ -466,10 +466,10 @@ public class FlightNav : MonoBehaviour
         Vector2 dirTouch1 = EstimatedTouchDeltaPosition(FirstTouch);
         Vector2 dirTouch2 = EstimatedTouchDeltaPosition(SecondTouch);
 
-        Vector2 middlePointScreen = dirTouch1 + dirTouch2;
-        middlePointScreen *= .5f;
+        Vector2 averageDelta = dirTouch1 + dirTouch2;
+        averageDelta *= .5f;
 
-        rotationAngle = new Vector2(middlePointScreen.x * rotateViewSpeed.x, middlePointScreen.y * rotateViewSpeed.y);
+        rotationAngle = new Vector2(averageDelta.x * rotateViewSpeed.x, averageDelta.y * rotateViewSpeed.y);
         ApplyRotation();
     }
 
