@@ -32,7 +32,7 @@ public class Error
 	
 	public Error (string lComplete)
 	{
-		int i = lComplete.IndexOf("_"[0]);
+		int i = lComplete.IndexOf('_');
 		if(i == -1)
 		{
 			return ;
