@@ -147,13 +147,13 @@ public class LoadScene : MonoBehaviour {
 
 		// The bar travels over width minus barSize so it stays inside the background. With width
 		// 300, barSize 30 and alpha 0.5, the offset is 135.
-		int progressbarWidth = (int)((progressbarRect.width - barSize) * alpha);
+		int progressbarOffset = (int)((progressbarRect.width - barSize) * alpha);
 
 		GUI.Label (progressbarRect, string.Empty, backgroundStyle);
 
 		Rect forground = new Rect (progressbarRect);
 		forground.width = barSize;
-		forground.x += progressbarWidth ;
+		forground.x += progressbarOffset ;
 
 		GUI.Label (forground, string.Empty, forgroundStyle);
 	}
