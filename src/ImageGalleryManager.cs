@@ -265,7 +265,7 @@ public class ImageGalleryManager : MonoBehaviour {
     public IEnumerator loadTextureCoroutine(UIGrid gridGallery, GameObject galleryItemPrefab, string imgPath, bool downloadImmediate, bool isThumb)
     {
 
-        GameObject newItemProject = (GameObject)Instantiate(galleryItemPrefab);
+        GameObject newItemProject = Instantiate(galleryItemPrefab);
         newItemProject.transform.parent = gridGallery.transform;
         newItemProject.transform.localScale = Vector3.one;
         newItemProject.transform.localPosition = Vector3.zero;
