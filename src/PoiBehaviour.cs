@@ -149,7 +149,7 @@ public class PoiBehaviour : MonoBehaviour {
 				{
 					// A null pastilleModel falls back to defaultPastille; the prefab must have a
 					// ClickListener, or the next lines throw.
-					GameObject newPastille = Instantiate( current.pastilleModel==null?defaultPastille:current.pastilleModel) as GameObject;
+					GameObject newPastille = Instantiate( current.pastilleModel==null?defaultPastille:current.pastilleModel);
 					instanciatedObjects.Add(newPastille);
 					ClickListener listener = newPastille.GetComponent<ClickListener>();
 					// Message targets, names and params are copied into new listener items, so
